@@ -64,9 +64,9 @@ public class CameraRelativeControl : MonoBehaviour {
 		thisTransform = GetComponent<Transform>();
 		character = GetComponent<CharacterController>();
 		cmb = GameObject.Find("Combat").GetComponent<Combat>();
-		// The NPCHandler exists only in level 4; elsewhere nh stays null until an attack assigns
-		// it.
-		if(Application.loadedLevel == 4) {
+		// The NPCHandler object exists in the town (4) and the dungeon (5, for the stairs);
+		// elsewhere nh stays null until an attack assigns it.
+		if(Application.loadedLevel == 4 || Application.loadedLevel == 5) {
 			nh = GameObject.Find("NPCHandler").GetComponent<NPCHandler>();
 		}
 	}
@@ -78,7 +78,7 @@ public class CameraRelativeControl : MonoBehaviour {
 			// Only the first touch is read, and only on its Began phase, so holding a hotkey fires
 			// it once.
 			if(spellCast.HitTest(touch.position) && touch.phase == TouchPhase.Began) {
-				spells.Cast(activeSpell, inter.target);
+				spells.Cast(activeSpell = p.spellHotkey, inter.target);
 			}
 			else if(itemHotkey.HitTest(touch.position) && touch.phase == TouchPhase.Began) {
 				// Potions are used only if one is held and the stat is below maximum, so none is

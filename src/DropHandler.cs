@@ -12,6 +12,21 @@ public class DropHandler : MonoBehaviour{
 		// inspector.
 		ig = gameObject.AddComponent<ItemGenerator>();
 		p = GameObject.Find("PlayerScript").GetComponent<Player>();
+		
+		// A dungeon level gets the monster (field 6) of each open quest (field 9 "0") set on it
+		// (field 4): a copy of the level's first enemy, buffed as a boss, whose QuestHandler
+		// completes the quest when it is destroyed.
+		GameObject enemy = GameObject.FindGameObjectWithTag("ENEMY");
+		string[] quests = p.questData.Split('|');
+		for(int i = 0; i < quests.Length && Application.loadedLevel == 5 && enemy != null; i++){
+			string[] q = quests[i].Split(';');
+			if(q.Length > 9 && q[9] == "0" && q[4] == p.CurrentDungeonLevel.ToString()){
+				GameObject mob = Instantiate(enemy) as GameObject;
+				mob.name = q[6];
+				mob.GetComponent<NPCHandler>().isBoss = true;
+				mob.AddComponent<QuestHandler>().questID = i;
+			}
+		}
 	}
 
 	private void OnGUI () {

@@ -297,91 +297,7 @@ public partial class NPCHandler : MonoBehaviour
                 // switches this window to the leaderboard on the next GUI pass.
                 if (destiny.sid == string.Empty)
                 {
-                    if (AHPage == 0)
-                    {
-                        GUI.Label(new Rect(220, 155, 400, 50), "Welcome to the Daggervale Leaderboards!", "PlainText");
-                        GUI.Label(new Rect(270, 210, 70, 40), "E-Mail:", "LightText");
-                        ahusername = GUI.TextField(new Rect(330, 210, 250, 40), ahusername);
-                        GUI.Label(new Rect(250, 250, 70, 30), "Password:", "LightText");
-                        ahpassword = GUI.PasswordField(new Rect(330, 250, 250, 40), ahpassword, '*');
-                        if (GUI.Button(new Rect(450, 300, 130, 50), "Login"))
-                        {
-                            var msg = new APIMessage(APIMessage.MessageType.Login, new[] { ahusername, ahpassword });
-                            // The reply arrives in a later frame, so the callback only sets fields
-                            // that the next OnGUI pass reads.
-                            StartCoroutine(msg.SendMessage((rsp) => {
-                                switch (rsp.code)
-                                {
-                                    case "InvalidLogin":
-                                        ahmessage = "Failed to authorize the details provided, please try again! If problem persists, please contact mobile@wellatec.com";
-                                        break;
-                                    case "LoginSuccess":
-                                        // On success message[0] must hold a number for
-                                        // Convert.ToInt32 and message[1] the session id; saving
-                                        // keeps the login across sessions.
-                                        destiny.uid = Convert.ToInt32(rsp.message[0]);
-                                        destiny.sid = rsp.message[1];
-                                        destiny.SaveGame();
-                                        break;
-                                    default:
-                                        ahmessage = "An unknown error has occured, please contact mobile@wellatec.com stating error code: " + rsp.code;
-                                        break;
-                                }
-                            }));
-                        }
-                        if (GUI.Button(new Rect(250, 300, 200, 50), "Create Account"))
-                        {
-                            AHPage = 1;
-                            ahmessage = "To create a Daggervale account, simply fill out the form below and press submit!";
-                        }
-                        GUI.Label(new Rect(200, 360, 480, 40),
-                          ahmessage,
-                          "LightText");
-                    }
-                    else if (AHPage == 1)
-                    {
-                        GUI.Label(new Rect(270, 155, 400, 50), "Daggervale Account Creation", "PlainText");
-                        GUI.Label(new Rect(265, 210, 70, 40), "E-Mail:", "LightText");
-                        ahnewusername = GUI.TextField(new Rect(330, 210, 250, 40), ahnewusername);
-                        GUI.Label(new Rect(220, 250, 100, 40), "Repeat E-Mail:", "LightText");
-                        ahnewusernamecheck = GUI.TextField(new Rect(330, 250, 250, 40), ahnewusernamecheck);
-                        GUI.Label(new Rect(245, 290, 70, 40), "Password:", "LightText");
-                        ahnewpassword = GUI.PasswordField(new Rect(330, 290, 250, 40), ahnewpassword, '*');
-                        if (GUI.Button(new Rect(450, 340, 130, 50), "Submit"))
-                        {
-                            // The emails are compared exactly, so case or spacing differences
-                            // count as a mismatch; return ends the window drawing for this event.
-                            if (ahnewusername != ahnewusernamecheck)
-                            {
-                                ahmessage = "Your emails do not match, please re-enter them and try again.";
-                                return;
-                            }
-                            var msg = new APIMessage(APIMessage.MessageType.CreateAccount, new[] { ahnewusername, ahnewpassword });
-                            StartCoroutine(msg.SendMessage((rsp) =>
-                            {
-                                // Codes other than the two listed leave ahmessage unchanged, so
-                                // the user sees no reply.
-                                switch (rsp.code)
-                                {
-                                    case "AccountCreated":
-                                        ahmessage = "Your account has been successfully created, you may login now!";
-                                        break;
-                                    case "AccountExists":
-                                        ahmessage = "An account with the email already exists. Please try and use another email";
-                                        break;
-                                }
-                            }));
-                        }
-                        if (GUI.Button(new Rect(230, 340, 200, 50), "Back to Login"))
-                        {
-                            this.AHPage = 0;
-                            this.ahmessage =
-                                "In order to use the Daggervale Marketplace and Leaderboards, you need to login - Need an account? It's easy, free, and only takes a few seconds to sign up!";
-                        }
-                        GUI.Label(new Rect(200, 400, 420, 40),
-                          ahmessage,
-                          "LightText");
-                    }
+                    LoginForm();
                 }
                 else
                 {
@@ -436,6 +352,97 @@ public partial class NPCHandler : MonoBehaviour
         }
     }
 
+    // The login / create-account form that JuliWin's leaderboard and the AuctionHouse show
+    // while destiny.sid is empty.
+    void LoginForm()
+    {
+        if (AHPage == 0)
+        {
+            GUI.Label(new Rect(220, 155, 400, 50), "Welcome to the Daggervale Leaderboards!", "PlainText");
+            GUI.Label(new Rect(270, 210, 70, 40), "E-Mail:", "LightText");
+            ahusername = GUI.TextField(new Rect(330, 210, 250, 40), ahusername);
+            GUI.Label(new Rect(250, 250, 70, 30), "Password:", "LightText");
+            ahpassword = GUI.PasswordField(new Rect(330, 250, 250, 40), ahpassword, '*');
+            if (GUI.Button(new Rect(450, 300, 130, 50), "Login"))
+            {
+                var msg = new APIMessage(APIMessage.MessageType.Login, new[] { ahusername, ahpassword });
+                // The reply arrives in a later frame, so the callback only sets fields
+                // that the next OnGUI pass reads.
+                StartCoroutine(msg.SendMessage((rsp) => {
+                    switch (rsp.code)
+                    {
+                        case "InvalidLogin":
+                            ahmessage = "Failed to authorize the details provided, please try again! If problem persists, please contact mobile@wellatec.com";
+                            break;
+                        case "LoginSuccess":
+                            // On success message[0] must hold a number for
+                            // Convert.ToInt32 and message[1] the session id; saving
+                            // keeps the login across sessions.
+                            destiny.uid = Convert.ToInt32(rsp.message[0]);
+                            destiny.sid = rsp.message[1];
+                            destiny.SaveGame();
+                            break;
+                        default:
+                            ahmessage = "An unknown error has occured, please contact mobile@wellatec.com stating error code: " + rsp.code;
+                            break;
+                    }
+                }));
+            }
+            if (GUI.Button(new Rect(250, 300, 200, 50), "Create Account"))
+            {
+                AHPage = 1;
+                ahmessage = "To create a Daggervale account, simply fill out the form below and press submit!";
+            }
+            GUI.Label(new Rect(200, 360, 480, 40),
+              ahmessage,
+              "LightText");
+        }
+        else if (AHPage == 1)
+        {
+            GUI.Label(new Rect(270, 155, 400, 50), "Daggervale Account Creation", "PlainText");
+            GUI.Label(new Rect(265, 210, 70, 40), "E-Mail:", "LightText");
+            ahnewusername = GUI.TextField(new Rect(330, 210, 250, 40), ahnewusername);
+            GUI.Label(new Rect(220, 250, 100, 40), "Repeat E-Mail:", "LightText");
+            ahnewusernamecheck = GUI.TextField(new Rect(330, 250, 250, 40), ahnewusernamecheck);
+            GUI.Label(new Rect(245, 290, 70, 40), "Password:", "LightText");
+            ahnewpassword = GUI.PasswordField(new Rect(330, 290, 250, 40), ahnewpassword, '*');
+            if (GUI.Button(new Rect(450, 340, 130, 50), "Submit"))
+            {
+                // The emails are compared exactly, so case or spacing differences
+                // count as a mismatch; return ends the window drawing for this event.
+                if (ahnewusername != ahnewusernamecheck)
+                {
+                    ahmessage = "Your emails do not match, please re-enter them and try again.";
+                    return;
+                }
+                var msg = new APIMessage(APIMessage.MessageType.CreateAccount, new[] { ahnewusername, ahnewpassword });
+                StartCoroutine(msg.SendMessage((rsp) =>
+                {
+                    // Codes other than the two listed leave ahmessage unchanged, so
+                    // the user sees no reply.
+                    switch (rsp.code)
+                    {
+                        case "AccountCreated":
+                            ahmessage = "Your account has been successfully created, you may login now!";
+                            break;
+                        case "AccountExists":
+                            ahmessage = "An account with the email already exists. Please try and use another email";
+                            break;
+                    }
+                }));
+            }
+            if (GUI.Button(new Rect(230, 340, 200, 50), "Back to Login"))
+            {
+                this.AHPage = 0;
+                this.ahmessage =
+                    "In order to use the Daggervale Marketplace and Leaderboards, you need to login - Need an account? It's easy, free, and only takes a few seconds to sign up!";
+            }
+            GUI.Label(new Rect(200, 400, 420, 40),
+              ahmessage,
+              "LightText");
+        }
+    }
+
     private void PauseGame()
     {
         // Time.timeScale 0 halts time-based movement while a dialog is open; OnGUI still runs, so
@@ -456,6 +463,35 @@ public partial class NPCHandler : MonoBehaviour
         {
             itemName = string.Empty;
             StoragePageOld = StoragePage;
+        }
+
+        // A living enemy dies at 0 health: XP and the kill go to the player and it drops loot as
+        // a chest does (one in five an item, else gold). In the dungeon it attacks the player in
+        // reach (3 units; 10 for the ranged mobID 0 and 2) at most once every 2 seconds.
+        if (CompareTag("ENEMY") && alive)
+        {
+            if (Health <= 0)
+            {
+                alive = false;
+                player.AddXP(XPAmt);
+                player.mobsKilled++;
+                DropHandler dh = GameObject.Find("DropHandler").GetComponent<DropHandler>();
+                if (UnityEngine.Random.Range(0, 5) == 1)
+                    dh.DropItem(transform.position);
+                else
+                    dh.DropGold((int)(UnityEngine.Random.Range(1f, 10f) * player.CurrentDungeonLevel), transform.position);
+                Destroy(gameObject);
+            }
+            else if (Application.loadedLevel == 5 && (atkTimer -= Time.deltaTime) <= 0)
+            {
+                Transform target = GameObject.FindGameObjectWithTag("Player").transform;
+                if (Vector3.Distance(transform.position, target.position) <= (mobID == 0 || mobID == 2 ? 10f : 3f))
+                {
+                    atkTimer = 2f;
+                    transform.LookAt(new Vector3(target.position.x, transform.position.y, target.position.z));
+                    GameObject.Find("Combat").GetComponent<Combat>().Attack(transform, target);
+                }
+            }
         }
     }
 }

@@ -82,6 +82,7 @@ public partial class NPCHandler : MonoBehaviour
     public bool isBoss;
 
     public int XPAmt;
+    private float atkTimer; // seconds until this enemy may attack the player again
     public string Descriptor = string.Empty;
 
     // generators
@@ -404,7 +405,7 @@ public partial class NPCHandler : MonoBehaviour
         inter.canInteract = false;
         // This sends the same GetBalance request as Start and updates AHBank the same way when the
         // reply arrives.
-        if (PlayerPrefs.GetString("sid") == null)
+        if (destiny.sid != string.Empty)
         {
             var apimsg = new APIMessage(APIMessage.MessageType.GetBalance, new string[0]);
             StartCoroutine(apimsg.SendMessage(rsp =>
