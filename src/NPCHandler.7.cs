@@ -11,36 +11,7 @@ public partial class NPCHandler : MonoBehaviour
 
     void DamianWin(int winID)
     {
-        GUI.DrawTexture(new Rect(300, 40, 200, 30), goldBg);
-        GUI.DrawTexture(new Rect(305, 40, 30, 30), goldIcon);
-        GUI.Label(new Rect(360, 40, 250, 30), player.totalGold.ToString("n0"), goldFont);
-        if (hud.backPressed || GUI.Button(new Rect(770, 27, 32, 32), exitButton, "PlainText"))
-        {
-            hud.Menus = 0;
-            UnPauseGame();
-            DamianActive = false;
-            AudioSource.PlayClipAtPoint(storeSfx[2], GameObject.Find("Camera").transform.position);
-            inter.canInteract = true;
-            hud.backPressed = false;
-        }
-        if (Menus == 0)
-        {
-            GUI.Label(new Rect(70, 100, 660, 280), "Ah, a customer! I am Damian, the towns smith. Every blade and every plate in my forge was hammered out right here in Oakvale, and they will serve you well down in that dungeon.\n\nWould you like to see what I have to offer?", "PlainText");
-            if (GUI.Button(new Rect(70, 410, 200, 64), "Yes Please!"))
-            {
-                Menus = 1;
-                AudioSource.PlayClipAtPoint(storeSfx[2], GameObject.Find("Camera").transform.position);
-            }
-            if (GUI.Button(new Rect(540, 410, 200, 64), "No thanks."))
-            {
-                hud.Menus = 0;
-                UnPauseGame();
-                DamianActive = false;
-                AudioSource.PlayClipAtPoint(storeSfx[2], GameObject.Find("Camera").transform.position);
-                inter.canInteract = true;
-            }
-        }
-        if (Menus == 1)
+        if (ShopGreeting(ref DamianActive, "Ah, a customer! I am Damian, the towns smith. Every blade and every plate in my forge was hammered out right here in Oakvale, and they will serve you well down in that dungeon.\n\nWould you like to see what I have to offer?"))
         {
             DamianShop();
         }
@@ -48,36 +19,7 @@ public partial class NPCHandler : MonoBehaviour
 
     void LukeWin(int winID)
     {
-        GUI.DrawTexture(new Rect(300, 40, 200, 30), goldBg);
-        GUI.DrawTexture(new Rect(305, 40, 30, 30), goldIcon);
-        GUI.Label(new Rect(360, 40, 250, 30), player.totalGold.ToString("n0"), goldFont);
-        if (hud.backPressed || GUI.Button(new Rect(770, 27, 32, 32), exitButton, "PlainText"))
-        {
-            hud.Menus = 0;
-            UnPauseGame();
-            LukeActive = false;
-            AudioSource.PlayClipAtPoint(storeSfx[2], GameObject.Find("Camera").transform.position);
-            inter.canInteract = true;
-            hud.backPressed = false;
-        }
-        if (Menus == 0)
-        {
-            GUI.Label(new Rect(70, 100, 660, 280), "Welcome to my emporium traveller! I am Luke, and I trade in wares from every corner of the realm, some from lands much further away than you would think.\n\nWould you like to see what I have to offer?", "PlainText");
-            if (GUI.Button(new Rect(70, 410, 200, 64), "Yes Please!"))
-            {
-                Menus = 1;
-                AudioSource.PlayClipAtPoint(storeSfx[2], GameObject.Find("Camera").transform.position);
-            }
-            if (GUI.Button(new Rect(540, 410, 200, 64), "No thanks."))
-            {
-                hud.Menus = 0;
-                UnPauseGame();
-                LukeActive = false;
-                AudioSource.PlayClipAtPoint(storeSfx[2], GameObject.Find("Camera").transform.position);
-                inter.canInteract = true;
-            }
-        }
-        if (Menus != 1)
+        if (!ShopGreeting(ref LukeActive, "Welcome to my emporium traveller! I am Luke, and I trade in wares from every corner of the realm, some from lands much further away than you would think.\n\nWould you like to see what I have to offer?"))
         {
             return;
         }
@@ -112,6 +54,44 @@ public partial class NPCHandler : MonoBehaviour
                 Application.OpenURL("http://windowsphone.com/s?appId=YOUR_WINDOWS_PHONE_APP_ID");
             }
         }
+    }
+
+    /// <summary>
+    /// The gold total, the close path and the greeting (Menus 0) of Damian's and Luke's windows;
+    /// true once the player has asked to see the wares (Menus 1).
+    /// </summary>
+    bool ShopGreeting(ref bool active, string greeting)
+    {
+        GUI.DrawTexture(new Rect(300, 40, 200, 30), goldBg);
+        GUI.DrawTexture(new Rect(305, 40, 30, 30), goldIcon);
+        GUI.Label(new Rect(360, 40, 250, 30), player.totalGold.ToString("n0"), goldFont);
+        if (hud.backPressed || GUI.Button(new Rect(770, 27, 32, 32), exitButton, "PlainText"))
+        {
+            hud.Menus = 0;
+            UnPauseGame();
+            active = false;
+            AudioSource.PlayClipAtPoint(storeSfx[2], GameObject.Find("Camera").transform.position);
+            inter.canInteract = true;
+            hud.backPressed = false;
+        }
+        if (Menus == 0)
+        {
+            GUI.Label(new Rect(70, 100, 660, 280), greeting, "PlainText");
+            if (GUI.Button(new Rect(70, 410, 200, 64), "Yes Please!"))
+            {
+                Menus = 1;
+                AudioSource.PlayClipAtPoint(storeSfx[2], GameObject.Find("Camera").transform.position);
+            }
+            if (GUI.Button(new Rect(540, 410, 200, 64), "No thanks."))
+            {
+                hud.Menus = 0;
+                UnPauseGame();
+                active = false;
+                AudioSource.PlayClipAtPoint(storeSfx[2], GameObject.Find("Camera").transform.position);
+                inter.canInteract = true;
+            }
+        }
+        return Menus == 1;
     }
 
     /// <summary>

@@ -47,7 +47,7 @@ namespace UnityEngine
         static string path;
         public static string FilePath
         {
-            get => path ??= Environment.GetEnvironmentVariable("DESTINY_PREFS") ?? "playerprefs.json";
+            get => path ??= "playerprefs.json";
             set { path = value; data = null; }
         }
         static Data D => data ??= File.Exists(FilePath) && new FileInfo(FilePath).Length > 0 ? JsonSerializer.Deserialize<Data>(File.ReadAllText(FilePath)) ?? new Data() : new Data();
