@@ -466,8 +466,9 @@ public partial class NPCHandler : MonoBehaviour
         }
 
         // A living enemy dies at 0 health: XP and the kill go to the player and it drops loot as
-        // a chest does (one in five an item, else gold). In the dungeon it attacks the player in
-        // reach (3 units; 10 for the ranged mobID 0 and 2) at most once every 2 seconds.
+        // a chest does (one in five an item, else gold). In the dungeon and the secret chamber it
+        // attacks the living player in reach (3 units; 10 for the archers and fire mages, mobID 0
+        // and 2, whom Combat shoots for) at most once every 2 seconds.
         if (CompareTag("ENEMY") && alive)
         {
             if (Health <= 0)
@@ -482,10 +483,10 @@ public partial class NPCHandler : MonoBehaviour
                     dh.DropGold((int)(UnityEngine.Random.Range(1f, 10f) * player.CurrentDungeonLevel), transform.position);
                 Destroy(gameObject);
             }
-            else if (Application.loadedLevel == 5 && (atkTimer -= Time.deltaTime) <= 0)
+            else if ((Application.loadedLevel == 5 || Application.loadedLevel == 14) && !player.isDead && (atkTimer -= Time.deltaTime) <= 0)
             {
                 Transform target = GameObject.FindGameObjectWithTag("Player").transform;
-                if (Vector3.Distance(transform.position, target.position) <= (mobID == 0 || mobID == 2 ? 10f : 3f))
+                if (Vector3.Distance(transform.position, target.position) <= ((mobID == 0 && name != "Secret Boss") || mobID == 2 ? 10f : 3f))
                 {
                     atkTimer = 2f;
                     transform.LookAt(new Vector3(target.position.x, transform.position.y, target.position.z));
