@@ -24,6 +24,7 @@ public partial class NPCHandler : MonoBehaviour {
 		int tempOld = 0;
 		bool CheckQuest = false;
 		bool CorrectQuestItem = false;
+		itemQuest = false;
 		
 		string[] myQuests = player.questData.Split('|');
 		
@@ -98,6 +99,7 @@ public partial class NPCHandler : MonoBehaviour {
 									//Removes the item from the player and destroys it
 									player.RemoveItem(tempOldies);
 									Debug.Log("Removed item!");
+									break;
 								}	
 							tempOldies += 1;
 							}
@@ -212,6 +214,7 @@ public partial class NPCHandler : MonoBehaviour {
 		int tempOld = 0;
 		bool CheckQuest = false;
 		bool CorrectQuestItem = false;
+		itemQuest = false;
 		
 		string[] myQuests = player.questData.Split('|');
 		
@@ -280,6 +283,7 @@ public partial class NPCHandler : MonoBehaviour {
 									//Removes the item from the player and destroys it
 									player.RemoveItem(tempOldies);
 									Debug.Log("Removed item!");
+									break;
 								}	
 							tempOldies += 1;
 							}
