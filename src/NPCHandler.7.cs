@@ -57,10 +57,9 @@ public partial class NPCHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// The gold total, the close path and the greeting (Menus 0) of Damian's and Luke's windows;
-    /// true once the player has asked to see the wares (Menus 1).
+    /// The gold total and the close path (back key or close button) of the trading windows.
     /// </summary>
-    bool ShopGreeting(ref bool active, string greeting)
+    void GoldAndClose(ref bool active)
     {
         GUI.DrawTexture(new Rect(300, 40, 200, 30), goldBg);
         GUI.DrawTexture(new Rect(305, 40, 30, 30), goldIcon);
@@ -74,6 +73,15 @@ public partial class NPCHandler : MonoBehaviour
             inter.canInteract = true;
             hud.backPressed = false;
         }
+    }
+
+    /// <summary>
+    /// The greeting (Menus 0) of Damian's and Luke's windows; true once the player has asked to
+    /// see the wares (Menus 1).
+    /// </summary>
+    bool ShopGreeting(ref bool active, string greeting)
+    {
+        GoldAndClose(ref active);
         if (Menus == 0)
         {
             GUI.Label(new Rect(70, 100, 660, 280), greeting, "PlainText");
@@ -275,19 +283,8 @@ public partial class NPCHandler : MonoBehaviour
     /// </summary>
     void AuctionHouse(int winID)
     {
-        GUI.DrawTexture(new Rect(300, 40, 200, 30), goldBg);
-        GUI.DrawTexture(new Rect(305, 40, 30, 30), goldIcon);
-        GUI.Label(new Rect(360, 40, 250, 30), player.totalGold.ToString("n0"), goldFont);
-        if (hud.backPressed || GUI.Button(new Rect(770, 27, 32, 32), exitButton, "PlainText"))
-        {
-            hud.Menus = 0;
-            UnPauseGame();
-            ahActive = false;
-            ahShown = false;
-            AudioSource.PlayClipAtPoint(storeSfx[2], GameObject.Find("Camera").transform.position);
-            inter.canInteract = true;
-            hud.backPressed = false;
-        }
+        GoldAndClose(ref ahActive);
+        ahShown = ahShown && ahActive;
         if (destiny.sid == string.Empty)
         {
             LoginForm();
