@@ -499,7 +499,13 @@ public partial class NPCHandler : MonoBehaviour
         {
             AHPosting = false;
             if (rsp.code == code)
+            {
                 done(rsp);
+                // A confirmed change to the bag or purse is saved at once, as the login is, so the
+                // save stays in step with the server.
+                if (type is APIMessage.MessageType.Buy or APIMessage.MessageType.Post or APIMessage.MessageType.RemovePost or APIMessage.MessageType.CashOut)
+                    destiny.SaveGame();
+            }
             else if (rsp.code == "NotFound")
                 ahmessage = "That post is no longer for sale.";
             else if (rsp.code == "OwnPost")

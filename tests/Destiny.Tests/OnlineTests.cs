@@ -20,6 +20,12 @@ public class OnlineTests : IDisposable
     static bool Drawn(string text) => GUI.Drawn.Any(i => i.Text == text);
     static Destiny Destiny => Game.Get<Destiny>("Destiny");
     static string Open(string npc) { var v = Levels.NpcPos(Array.IndexOf(Levels.TownNpcs, npc)); return $"move Player {v.x} 0 {v.z + 3}"; }
+    // The bag and purse in a save file, read back as the next start reads them.
+    static (string items, int gold) Saved(string file)
+    {
+        PlayerPrefs.FilePath = file;
+        return (PlayerPrefs.GetString("playerItems"), PlayerPrefs.GetInt("totalGold"));
+    }
     const string Created = "Your account has been successfully created, you may login now!";
 
     static void SignUp(Game g, string mail, string check = null) =>
@@ -62,8 +68,9 @@ public class OnlineTests : IDisposable
         Assert.True(Drawn("Longsword - 250 Gold") && Drawn("Mana Potion - 90 Gold"));
         Assert.DoesNotContain("Longsword", g.Player.playerItems);
         Assert.DoesNotContain("Mana Potion", g.Player.playerItems);
+        string saved = Saved(g.SaveFile).items;
+        Assert.False(saved.Contains("Longsword") || saved.Contains("Mana Potion"));
         Assert.Empty(Engine.Errors);
-        g.Run("send Destiny SaveGame");
         string sellerSave = g.SaveFile;
 
         var b = Town();
@@ -76,6 +83,7 @@ public class OnlineTests : IDisposable
         b.Run("click Longsword - 250 Gold", "click Buy", "frames 2");
         Assert.True(Drawn("You bought Longsword for 250 Gold."));
         Assert.Equal((gold - 250, items + 1), (b.Player.totalGold, b.Player.playerItems.Split('|').Length));
+        Assert.Equal((b.Player.playerItems, gold - 250), Saved(b.SaveFile));
         Assert.False(Drawn("Longsword - 250 Gold"));
         Assert.Empty(Engine.Errors);
 
@@ -85,13 +93,14 @@ public class OnlineTests : IDisposable
         gold = b.Player.totalGold;
         b.Run("click Cash Out", "frames 2");
         Assert.Equal(gold + 250, b.Player.totalGold);
+        Assert.Equal(gold + 250, Saved(sellerSave).gold);
         Assert.Equal(0, server.State.Accounts.Single(a => a.Email == "seller@x").Balance);
 
         b.Run("click My Posts", "frames 2");
         Assert.True(Drawn("Longsword - 250 Gold (Sold)"));
         b.Run("click Mana Potion - 90 Gold", "click Take Back", "frames 2");
         Assert.True(Drawn("Mana Potion is back in your bag."));
-        Assert.Contains("Mana Potion", b.Player.playerItems);
+        Assert.Contains("Mana Potion", Saved(sellerSave).items);
         Assert.DoesNotContain(server.State.Posts, p => p.Item.StartsWith("Mana Potion"));
         Assert.Empty(Engine.Errors);
     }
