@@ -65,7 +65,7 @@ public class APIMessage
 
         Debug.Log(apirsp);
 
-        if (apirsp != null)
+        if (!string.IsNullOrEmpty(apirsp))
         {
             callback(new APIResponse(apirsp, messageType, parameter));
             
@@ -73,6 +73,7 @@ public class APIMessage
         else
         {
             Debug.LogError("APIMessage Failed!");
+            callback(new APIResponse("{\"status\":\"Failure\",\"code\":\"RequestFailed\"}", messageType, parameter));
         }
     }
 

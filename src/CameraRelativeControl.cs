@@ -64,9 +64,9 @@ public class CameraRelativeControl : MonoBehaviour {
 		thisTransform = GetComponent<Transform>();
 		character = GetComponent<CharacterController>();
 		cmb = GameObject.Find("Combat").GetComponent<Combat>();
-		// The NPCHandler object exists in the town (4) and the dungeon (5, for the stairs);
-		// elsewhere nh stays null until an attack assigns it.
-		if(Application.loadedLevel == 4 || Application.loadedLevel == 5) {
+		// The NPCHandler object exists in the town (4) and the dungeon (5, for the stairs), and
+		// wherever else a level holds one.
+		if(GameObject.Find("NPCHandler") != null) {
 			nh = GameObject.Find("NPCHandler").GetComponent<NPCHandler>();
 		}
 	}
@@ -162,9 +162,9 @@ public class CameraRelativeControl : MonoBehaviour {
 			bool isAttacked = false;
 			nubz2pwn = GameObject.FindGameObjectsWithTag("ENEMY");
 			foreach(GameObject c in nubz2pwn) {
-				// Overwrites the field set in Start, so after any attack the interact branch calls
-				// the Init methods on the last enemy's handler.
-				nh = c.GetComponent<NPCHandler>();
+				// The enemy's own handler; the field set in Start stays the NPCHandler object's for
+				// the interact branch.
+				NPCHandler nh = c.GetComponent<NPCHandler>();
 				if(Vector3.Distance(transform.position, c.transform.position) <= cmb.atkRange && !isAttacked && nh.alive) {
 					cmb.Attack(transform, c.transform);
 					inter.targetHP = nh.Health;

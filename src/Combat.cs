@@ -379,7 +379,7 @@ public class Combat : MonoBehaviour {
 				wepStats = wepData[6].ToString().Split(';');
 				
 				// Weapon type ids 27 and 28 are the ranged ones. If the weapon slot is empty,
-				// range, isRanged and wepData keep their values from an earlier call.
+				// the attack is an unarmed melee one.
 				if(wepData[1] == "27" || wepData[1] == "28"){
 					atkRange = 10f;
 					isRanged = true;
@@ -387,6 +387,9 @@ public class Combat : MonoBehaviour {
 					atkRange = 2.5f;
 					isRanged = false;
 				}
+			}else{
+				atkRange = 2.5f;
+				isRanged = false;
 			}
 	
 			//player is attacking an NPC
@@ -484,6 +487,7 @@ public class Combat : MonoBehaviour {
 	
 					if(wepData[0] != string.Empty){
 						//if player has weapon equipped
+						DmgAmt += p.bowSkill*2;
 						foreach(string s in wepStats){
 							string[] f = s.Split(':');
 							//0: Dmg Mod, 1: Def Mod, 2: MP Mod, 3: Dmg Reduction, 4: Reduces MP Cost, 5: Heals Dmg, 6: Restore HP, 7: Restore MP, 8: Def Skill, 9: Str Stat, 10: Mag Stat, 11: Dex Stat, 12: Sp Stat, 13: Luck Stat, 14: Crit Chance, 15: Move Speed, 16: HP Amt
@@ -493,8 +497,8 @@ public class Combat : MonoBehaviour {
 							}
 						}
 					}else{//if player does not have weapon equipped
-						// Bow skill is added only when the weapon's name field is empty. Dexterity
-						// is always added.
+						// A bow without a name adds no mods, only the bow skill. Dexterity is
+						// always added.
 						DmgAmt += p.bowSkill*2;
 					}
 					DmgAmt += p.dexterityStat;

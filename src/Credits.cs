@@ -18,7 +18,6 @@ public class Credits : MonoBehaviour {
 		// units.
 		GUISizer.ScaleUI();
 		
-		messageRect.y += Time.deltaTime * -20; 
         GUI.DrawTexture(new Rect(0,-50,800,580), credBg);
         GUI.Label(messageRect, credString, cred);
 			
@@ -28,6 +27,8 @@ public class Credits : MonoBehaviour {
     	}
 	}
 	
-	
+	void Update () {
+		messageRect.y += Time.deltaTime * -20; 
+	}
 	
 }

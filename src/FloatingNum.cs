@@ -36,7 +36,6 @@ public class FloatingNum : MonoBehaviour {
 	void OnGUI(){
 		GUI.skin = Skin;
 		Vector3 ScreenPosition = Camera.main.camera.WorldToScreenPoint(PointPosition);
-		GetHitEffect += Time.deltaTime * 30;
 		// Alpha stays untouched until the effect counter passes 50, about 1.7 seconds at 30 per
 		// second, then fades over roughly 0.23 seconds.
 		GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, GUI.color.a - (GetHitEffect - 50) / 7);
@@ -67,5 +66,6 @@ public class FloatingNum : MonoBehaviour {
 	void Update(){
 		// Labels drift upward 20 pixels per second.
 		targY -= Time.deltaTime * 20;
+		GetHitEffect += Time.deltaTime * 30;
 	}
 }

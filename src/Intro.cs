@@ -62,9 +62,6 @@ public class Intro : MonoBehaviour {
 			imgRect.width=300;
 			imgRect.height=250;
 		}
-		/*update scroll position*/
-		messageRect.y -= (Time.deltaTime * scrollSpeed)*2;
-		imgRect.y += (Time.deltaTime * scrollSpeed)/2;
 		
 		
 	
@@ -91,5 +88,11 @@ public class Intro : MonoBehaviour {
 		}
 		
 		
+	}
+	
+	void Update(){
+		/*update scroll position*/
+		messageRect.y -= (Time.deltaTime * scrollSpeed)*2;
+		imgRect.y += (Time.deltaTime * scrollSpeed)/2;
 	}
 }

@@ -43,6 +43,12 @@ public class ItemGenerator : MonoBehaviour
 		bool isRare = Random.Range(0, 10) == 1;
         // Randomly generate whether item will be legend or not
         bool isLegend = Random.Range(0, 1000) == 1;
+        if (Application.loadedLevel != 4)
+        {
+            // be a bit harder in eh dungeon
+            isNamed = Random.Range(0, 4) == 1;
+            isRare = Random.Range(0, 20) == 1;
+        }
         // Select a name
         string newItemName = itemNames[Random.Range(0, itemNames.Length)];
         string rareType = rareTypes[Random.Range(0, rareTypes.Length)];
@@ -55,7 +61,7 @@ public class ItemGenerator : MonoBehaviour
         // and in matching order.
         int bonus2 = Random.Range(0, itemBonuses.Length);
         // stops it having the same bonus twice
-        if (bonus1 == bonus2 && bonus2 != bonusIDs.Length)
+        while (bonus1 == bonus2)
         {
             bonus2 = Random.Range(0, itemBonuses.Length);
         }
@@ -85,12 +91,6 @@ public class ItemGenerator : MonoBehaviour
         {
             // Triple val
             value = (System.Convert.ToInt32(value) * 3).ToString();
-        }
-        else
-        {
-            // be a bit harder in eh dungeon
-            isNamed = Random.Range(0, 4) == 1;
-            isRare = Random.Range(0, 20) == 1;
         }
 
         // Legend is checked first, so it wins over rare and over every itemType.

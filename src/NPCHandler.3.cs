@@ -79,6 +79,8 @@ public partial class NPCHandler : MonoBehaviour
 							BuyitemStats = string.Empty;
 							playerItemStats = string.Empty;
 							playerItemName = string.Empty;
+							// slotID is shared with the sell grid, so its selection is dropped.
+							itemName = string.Empty;
 							// slotID equals index here, so it picks the same record in chaseItems
 							// for itemData and for the RemoveAt after a purchase.
 							slotID = j + i * InvCols;
@@ -89,7 +91,7 @@ public partial class NPCHandler : MonoBehaviour
 							// skill of 10 that gives 100 / 1.5 = 66.67, which Convert.ToInt32
 							// rounds to 67.
 							BuyitemValue = Convert.ToInt32(Convert.ToSingle(shopItem[3]) / (Convert.ToSingle(player.barterSkill) * 0.05f + 1f));
-							if (BuyitemValue < Convert.ToInt32(shopItem[3]))
+							if (BuyitemValue > Convert.ToInt32(shopItem[3]))
 							{
 								BuyitemValue = Convert.ToInt32(shopItem[3]);
 							}
@@ -391,6 +393,8 @@ public partial class NPCHandler : MonoBehaviour
 						{
 							AudioSource.PlayClipAtPoint(storeSfx[3], GameObject.Find("Camera").transform.position);
 							itemStats = string.Empty;
+							// slotID is shared with the buy grid, so its selection is dropped.
+							BuyitemName = string.Empty;
 							slotID = l + k * InvCols;
 							itemName = playerItem[0];
 							itemType = player.GetType(Convert.ToInt32(playerItem[2]));

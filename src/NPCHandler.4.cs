@@ -71,6 +71,8 @@ public partial class NPCHandler : MonoBehaviour {
 							{
 								AudioSource.PlayClipAtPoint(storeSfx[3], GameObject.Find("Camera").transform.position);
 								BuyitemStats = string.Empty;
+								// slotID is shared with the sell grid, so its selection is dropped.
+								itemName = string.Empty;
 								// slot counts from 0 in the same row-major order, so this equals
 								// the record index that was split above.
 								slotID = x + y * InvCols;
@@ -78,12 +80,11 @@ public partial class NPCHandler : MonoBehaviour {
 								BuyitemType = player.GetType(System.Convert.ToInt32(playerItem[2]));
 								
 								// The listed value is divided by (barter * 0.05 + 1) and then
-								// never allowed below the listed value. For example, barter 10
-								// gives a factor of 1.5, so 300 becomes 200 and is then raised
-								// back to 300.
+								// never allowed above the listed value. For example, barter 10
+								// gives a factor of 1.5, so 300 becomes 200.
 								BuyitemValue = System.Convert.ToInt32(System.Convert.ToSingle(playerItem[3]) / (System.Convert.ToSingle(player.barterSkill) * 0.05f + 1f));
 								
-								if(BuyitemValue < System.Convert.ToInt32(playerItem[3]))
+								if(BuyitemValue > System.Convert.ToInt32(playerItem[3]))
 								{
 									BuyitemValue = System.Convert.ToInt32(playerItem[3]);
 								}

@@ -418,8 +418,6 @@ public partial class NPCHandler : MonoBehaviour
                 var msg = new APIMessage(APIMessage.MessageType.CreateAccount, new[] { ahnewusername, ahnewpassword });
                 StartCoroutine(msg.SendMessage((rsp) =>
                 {
-                    // Codes other than the two listed leave ahmessage unchanged, so
-                    // the user sees no reply.
                     switch (rsp.code)
                     {
                         case "AccountCreated":
@@ -427,6 +425,9 @@ public partial class NPCHandler : MonoBehaviour
                             break;
                         case "AccountExists":
                             ahmessage = "An account with the email already exists. Please try and use another email";
+                            break;
+                        default:
+                            ahmessage = "An unknown error has occured, please contact mobile@wellatec.com stating error code: " + rsp.code;
                             break;
                     }
                 }));
@@ -457,12 +458,13 @@ public partial class NPCHandler : MonoBehaviour
 
     void Update()
     {
-        // A page change clears itemName so a selection from the old storage page is not carried
-        // over.
-        if (StoragePage != StoragePageOld)
+        // A page or chest change clears itemName so a selection from the old storage page or
+        // chest is not carried over.
+        if (StoragePage != StoragePageOld || StorageSelected != StorageSelectedOld)
         {
             itemName = string.Empty;
             StoragePageOld = StoragePage;
+            StorageSelectedOld = StorageSelected;
         }
 
         // A living enemy dies at 0 health: XP and the kill go to the player and it drops loot as

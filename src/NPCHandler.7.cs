@@ -104,7 +104,7 @@ public partial class NPCHandler : MonoBehaviour
 
     /// <summary>
     /// The buy/sell grid over damianItems, the stock Damian and Luke share, with ChaseWin's rules:
-    /// the buy price is the value divided by 1 + 5% per barter point but never below the value,
+    /// the buy price is the value divided by 1 + 5% per barter point but never above the value,
     /// the sell price is half the value times 1 + 5% per barter point but never above the value,
     /// a stack sells one unit at a time, and only unstackable sales count in itemsSold.
     /// </summary>
@@ -132,9 +132,11 @@ public partial class NPCHandler : MonoBehaviour
                 int value = Convert.ToInt32(item[3]);
                 if (InvPage == 0)
                 {
+                    // slotID is shared with the sell page, so its selection is dropped.
+                    itemName = string.Empty;
                     BuyitemName = item[0];
                     BuyitemType = player.GetType(Convert.ToInt32(item[2]));
-                    BuyitemValue = Math.Max(Convert.ToInt32(value / (player.barterSkill * 0.05f + 1f)), value);
+                    BuyitemValue = Math.Min(Convert.ToInt32(value / (player.barterSkill * 0.05f + 1f)), value);
                     BuyitemStats = StatText(item[6], " - ");
                     itemData = items[i];
                     // The item now worn in the same slot is shown beside it for comparison.

@@ -116,6 +116,7 @@ public partial class NPCHandler : MonoBehaviour
     private int StorageSelected = 0; // starts on stash
     private int StoragePage;
     private int StoragePageOld;
+    private int StorageSelectedOld;
     private string chest1Items;
     private string chest2Items;
     private string chest3Items;
@@ -690,10 +691,10 @@ public partial class NPCHandler : MonoBehaviour
             foreach (GameObject wats in wat)
             {
                 Vector3 overheadPosition = Camera.main.WorldToScreenPoint(wats.gameObject.transform.position);
-                // Screen-space y starts at the bottom and GUI y at the top, so 480 - y flips it
-                // for the 480-high layout. The -25 centres the 50-wide face, and the -40 lifts it
-                // above the NPC. This is drawn before ScaleUI runs.
-                GUI.DrawTexture(new Rect(overheadPosition.x - 25, 480 - overheadPosition.y - 40, 50, 50), lulzFace);
+                // Screen-space y starts at the bottom and GUI y at the top, so Screen.height - y
+                // flips it; this is drawn before ScaleUI runs, in screen pixels. The -25 centres the
+                // 50-wide face, and the -40 lifts it above the NPC.
+                GUI.DrawTexture(new Rect(overheadPosition.x - 25, Screen.height - overheadPosition.y - 40, 50, 50), lulzFace);
             }
         }
 

@@ -1718,6 +1718,11 @@ public class Player : MonoBehaviour {
 	/// storage1, storage2 and storage3. Any other value does nothing.
 	/// </summary>
 	public void Retrieve (int index, int chest) {
+		// The inventory holds 16 records; when it is full, sfx[0] plays and the chest is left as is.
+		if (playerItems.Split ('|').Length == 16) {
+			AudioSource.PlayClipAtPoint (sfx [0], GameObject.Find ("Camera").transform.position);
+			return;
+		}
 		if (chest == 0 && PlayerPrefs.GetInt ("storage1status") == 1) {
 			string[] retrievedItem = storage1.Split ('|');
 			string item = retrievedItem [index];

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Attached to a quest monster; its destruction marks quest questID done and drops the item for
-/// retrieve quests.
+/// Attached to a quest monster; its destruction once killed marks quest questID done and drops the
+/// item for retrieve quests.
 /// </summary>
 public class QuestHandler : MonoBehaviour
 {
@@ -22,6 +22,11 @@ public class QuestHandler : MonoBehaviour
 
     private void OnDestroy()
     {
+        // A level change or quit destroys a living monster too; only its death completes the quest.
+        if (GetComponent<NPCHandler>().alive)
+        {
+            return;
+        }
         FloatingNum fn = GameObject.Find("Player").AddComponent<FloatingNum>();
         fn.isCustom = true;
         fn.text = "Quest Completed!";

@@ -67,8 +67,8 @@ public class Spells : MonoBehaviour
             // Add a check an didnt update portals array of monsters when dying, which are blow up particles, etc. this will check if they are still in the list and not an alive enemy
             nh = target.GetComponent<NPCHandler>();
 
-            //if their health is 0, stop casting the spell
-            if (nh.Health <= 0)
+            //if it is no enemy or their health is 0, stop casting the spell
+            if (nh == null || nh.Health <= 0)
                 return;
 
             // Auto-picked targets beyond 10 units are ignored; an ENEMY target passed in skips

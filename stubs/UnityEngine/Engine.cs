@@ -37,7 +37,8 @@ namespace UnityEngine
 
         public static void LoadLevel(int index)
         {
-            foreach (var g in all) if (!g.Persistent) Kill(g);
+            foreach (var g in all.ToArray())
+                if (!g.Persistent) { foreach (var mb in g.comps.OfType<MonoBehaviour>().ToArray()) Call(mb, "OnDestroy"); Kill(g); }
             all.RemoveAll(g => g.dead);
             Application.loadedLevel = index;
             LevelsLoaded.Add(index);

@@ -44,8 +44,12 @@ public class CombatTests
         Assert.Contains("bow swish", Engine.Sounds);
         g.Run("wait 1");
         Assert.Null(GameObject.Find("Arrow(Clone)"));
-        Assert.Contains(dk.MaxHealth - dk.Health, new[] { 11, 22 }); // bow mod 6 + dexterity 5, doubled on a crit
+        Assert.Contains(dk.MaxHealth - dk.Health, new[] { 13, 26 }); // bow mod 6 + bow skill 2 + dexterity 5, doubled on a crit
         Assert.True(Shown("FloatingText"));
+        int hp = dk.Health;
+        g.Run("send PlayerScript Unequip 7", "wait 0.2", "tap Dark Knight"); // unarmed now: 7 units is out of reach
+        Assert.Null(GameObject.Find("Arrow(Clone)"));
+        Assert.Equal((hp, 2.5f), (dk.Health, Cmb.atkRange));
         Assert.Empty(Engine.Errors);
     }
 
@@ -86,6 +90,8 @@ public class CombatTests
         Assert.False(dk.alive);
         Assert.Equal((xp, 1), (p.playerXP, p.mobsKilled));
         Assert.Contains(Engine.Objects, o => o.GetComponent<DroppedItem>() != null && Vector3.Distance(o.transform.position, new Vector3(-35, 0, 15)) < 0.01f);
+        g.Run("move Player 0 0 -7", "press Interact"); // the stairs open on the level's NPCHandler, not an attacked enemy's
+        Assert.True(Game.Get<NPCHandler>("NPCHandler").decendActive);
         Assert.Empty(Engine.Errors);
     }
 
@@ -103,6 +109,8 @@ public class CombatTests
         g.Run("send Spells Cast 0 \"Dark Knight\""); // Ignite: 20 + 5 damage for 15 - 5 mana
         Assert.Equal(55, dk.MaxHealth - dk.Health);
         Assert.Equal(37, p.playerCurrentMP);
+        Assert.DoesNotContain("error", g.Run("load 4", "send Spells Cast 1 Callum")); // no enemy in the town: nothing is cast
+        Assert.Equal(60, g.Player.playerCurrentMP);
         Assert.Empty(Engine.Errors);
     }
 
@@ -131,7 +139,7 @@ public class CombatTests
         var p = g.Player;
         var dk = E("Dark Knight");
         dk.Health = dk.MaxHealth = 1000;
-        (p.swordSkill, p.axeSkill, p.critStrikeSkill) = (3, 4, 50); // crit skill 50 always crits
+        (p.swordSkill, p.axeSkill, p.bowSkill, p.critStrikeSkill) = (3, 4, 2, 50); // crit skill 50 always crits
         Equip(p, 7, "Iron Sword,85,7,30,0,1,0:8;0:2;1:5,0");
         Pl.position = new Vector3(-35, 0, 12); // 3 units: beyond a melee weapon's 2.5
         Cmb.Attack(Pl, dk.transform);
@@ -154,7 +162,7 @@ public class CombatTests
         Pl.position = new Vector3(-35, 0, 6);
         Cmb.Attack(Pl, dk.transform);
         var shot = GameObject.Find("Arrow(Clone)").GetComponent<Projectile>();
-        Assert.Equal((2 * (4 + 5), true, dk.transform), (shot.DmgAmt, shot.forNPC, shot.target));
+        Assert.Equal((2 * (4 + 4 + 5), true, dk.transform), (shot.DmgAmt, shot.forNPC, shot.target));
         Assert.Equal((1f, 926), (Cmb.cooldown, dk.Health));
     }
 

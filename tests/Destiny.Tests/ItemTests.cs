@@ -174,6 +174,10 @@ public class ItemTests
         Assert.Equal(string.Join("|", q.Take(3).Select(r => r[..^1] + "1").Concat(q.Skip(3))), g.Player.questData);
         var quest = Drops().Where(d => !d.isGold && d.itemString.Split(',')[2] == "9").Select(d => d.itemString).OrderBy(s => s);
         Assert.Equal(new[] { "Necklace of Vision,115,9,0,0,1,100:20,1", "Ring of Light,114,9,0,0,1,100:20,1" }, quest);
+        g.Player.questData = q[0]; // leaving the level with the monster alive completes nothing
+        g.Run("send Destiny SaveGame", "load 5", "frames 1", "load 4", "frames 1");
+        Assert.Equal(q[0], g.Player.questData);
+        Assert.Empty(Drops());
         Assert.Empty(Engine.Errors);
     }
 
@@ -185,13 +189,14 @@ public class ItemTests
         g.Player.questData = david + "|" + billy;
         g.Run("move Player 20 0 8", "press Interact", "frames 1");
         Assert.True(Shown("Come back when you're finished with the task I already gave you."));
-        g.Run("click Okay", "send PlayerScript AddItem Ring of Light,114,9,0,0,1,100:20,1", "send PlayerScript AddItem Gold Ring,114,5,9,0,1,1:5,0");
+        g.Run("click Okay", "send PlayerScript AddItem Ring of Light,114,9,0,0,1,100:20,1", "send PlayerScript AddItem Ring of Light,114,9,0,0,1,100:20,1",
+            "send PlayerScript AddItem Gold Ring,114,5,9,0,1,1:5,0");
         g.Run("press Interact", "frames 1");
         Assert.Contains(GUI.Drawn, i => i.Text.EndsWith("Rewards:\nGold: 300\nExperience: 100"));
         g.Run("click Complete Quest");
         Assert.Equal((500 + 300, 100, david, 1), (g.Player.totalGold, g.Player.playerXP, g.Player.questData, g.Player.questsFinished));
-        Assert.False(g.Player.CheckForItem("Ring of Light"));
-        Assert.EndsWith("|Gold Ring,114,5,9,0,1,1:5,0", g.Player.playerItems);
+        Assert.Equal(5, g.Player.playerItems.Split('|').Length); // one of the two rings is taken, the Gold Ring stays
+        Assert.EndsWith("|Ring of Light,114,9,0,0,1,100:20,1|Gold Ring,114,5,9,0,1,1:5,0", g.Player.playerItems);
         Assert.Equal((david, 500 + 300), (PlayerPrefs.GetString("questData"), PlayerPrefs.GetInt("totalGold")));
         Assert.Empty(Engine.Errors);
     }
@@ -339,10 +344,10 @@ public class ItemTests
                     if (q == 1) Assert.EndsWith(" of " + Bonus[Array.IndexOf(BonusId, st[1][0])], f[0]);
                     if (q == 2) Assert.DoesNotContain(" of ", f[0]);
                     quality.Add(L + ":" + q);
-                    if (L == 2) continue;
-                    int v = int.Parse(f[3]), a = q == 0 ? 0 : st[1][1];
-                    if (q == 0) Assert.InRange(v, 3 * pw, 15 * pw);
-                    else Assert.InRange(v, (4 - q) * L * (pw + 10 * a), (4 - q) * L * (5 * pw + 15 * a));
+                    // the town triples plain and named values; a rare one is priced afresh at twice the named formula
+                    int v = int.Parse(f[3]), a = q == 0 ? 0 : st[1][1], m = q == 2 ? 2 : L == 7 ? 3 : 1;
+                    if (q == 0) Assert.InRange(v, m * pw, 5 * m * pw);
+                    else Assert.InRange(v, m * L * (pw + 10 * a), m * L * (5 * pw + 15 * a));
                 }
             g.Run("load 5", "frames 1");
             g.Player.playerLevel = 7;

@@ -130,6 +130,9 @@ public class OnlineTests : IDisposable
             Assert.True(Drawn("An unknown error has occured, please contact mobile@wellatec.com stating error code: NoInternet"));
         }
         finally { Application.internetReachability = net; }
+        APIMessage.api = "http://127.0.0.1:1/"; // no server answers: the form says so
+        g.Run("click Login", "frames 2");
+        Assert.True(Drawn("An unknown error has occured, please contact mobile@wellatec.com stating error code: RequestFailed"));
         Assert.Equal("", Destiny.sid);
         Assert.Empty(Engine.Errors);
     }

@@ -244,6 +244,13 @@ public class TownTests
         Press(g, "Retrieve");
         Assert.Equal("", g.Player.storage1);
         Assert.EndsWith(sword, g.Player.playerItems);
+        Do(g, "send PlayerScript AddGold 100000", "click Chest 2", "click Buy Chest", "click Bag", "click icon84");
+        Press(g, "Store");
+        Do(g, "click Stash", "click Chest 1", "click Bag", "click icon85");
+        Press(g, "Store");
+        Assert.Equal((sword, "Mana Potion,84,8,100,0,1,7,0"), (g.Player.storage1, g.Player.storage2));
+        Do(g, "click Stash", "click icon85", "click Chest 2", "frames 1"); // a pick in chest 1 is not retrieved from chest 2
+        Assert.DoesNotContain(GUI.Drawn, i => i.Kind == "Button" && i.Text == "Retrieve");
         Assert.Empty(Engine.Errors);
     }
 
@@ -344,9 +351,9 @@ public class TownTests
     }
 
     [Fact]
-    public void ShopsBuyAtListedValueAndSellAtHalfPlusBarterCapped()
+    public void ShopsBuyAtBarterDiscountAndSellAtHalfPlusBarterCapped()
     {
-        // buy: value / (1 + 5% barter), never below value; sell: value / 2 * (1 + 5% barter), never above value
+        // buy: value / (1 + 5% barter), never above value; sell: value / 2 * (1 + 5% barter), never above value
         foreach (var npc in new[] { "Bart", "Archmage Ean", "Damian" })
         {
             var g = Talk(npc, true, "send PlayerScript IncreaseBarterSkill 10 0");
@@ -354,9 +361,17 @@ public class TownTests
             string stock = npc == "Bart" ? h.kristinItems : npc == "Damian" ? h.damianItems : h.chaseItems;
             var f = stock.Split('|')[0].Split(',');
             Do(g, "click Yes Please!", "click icon" + f[1], "frames 1");
-            Assert.True(Shows("Value: " + f[3]), npc);
+            Assert.True(Shows("Value: " + Convert.ToInt32(int.Parse(f[3]) / 1.5f)), npc);
             Do(g, "click Sell", "click icon84", "frames 1");
             Assert.True(Shows("Value: 75"), npc); // Mana Potion 100
+            Do(g, "click Buy", "click icon" + f[1], "click Sell", "frames 1"); // the shop click moved slotID: no sale of a stale pick
+            Assert.DoesNotContain(GUI.Drawn, i => i.Kind == "Button" && i.Text == "Sell");
+            if (npc == "Archmage Ean")
+            {
+                Do(g, "click Buy", "click 295 120", "click Sell", "click icon84", "click Buy", "frames 1"); // nor a purchase
+                Assert.DoesNotContain(GUI.Drawn, i => i.Kind == "Button" && i.Text == "Buy");
+                Do(g, "click Sell");
+            }
             g.Player.barterSkill = 30;
             Do(g, "click icon113", "frames 1");
             Assert.True(Shows("Value: 200"), npc); // Health Potion 200: 250 capped
@@ -379,7 +394,7 @@ public class TownTests
         Press(g, "Sell");
         Assert.Equal((515, 0), (p.totalGold, p.itemsSold));
         Assert.Equal("Arrows,1,8,20,1,2,16:2,0", p.playerItems.Split('|')[3]);
-        p.totalGold = int.Parse(f[3]) - 1;
+        p.totalGold = Convert.ToInt32(int.Parse(f[3]) / 1.5f) - 1;
         Do(g, "click Buy", "click icon" + f[1]);
         Press(g, "Buy");
         Assert.True(Count("store sfx 11") == 1 && Npcs.moneyActive);
@@ -410,6 +425,9 @@ public class TownTests
         p.Store(0, 1);
         Assert.Equal(1, Count("player sfx 0"));
         Assert.Equal(16, p.storage2.Split('|').Length);
+        while (p.playerItems.Split('|').Length < 16) p.AddItem("Rock,1,8,1,0,1,16:1,0");
+        p.Retrieve(0, 1); // a full bag takes nothing out
+        Assert.Equal((16, 16, 2), (p.playerItems.Split('|').Length, p.storage2.Split('|').Length, Count("player sfx 0")));
         Do(g, "click Stash", "click Chest 2", "frames 1");
         Assert.True(Shows("unlock it for " + 100000.ToString("n0") + " Gold?"));
         Do(g, "click Buy Chest", "click Chest 3", "frames 1");
