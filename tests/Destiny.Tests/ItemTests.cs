@@ -198,6 +198,10 @@ public class ItemTests
         Assert.Equal(5, g.Player.playerItems.Split('|').Length); // one of the two rings is taken, the Gold Ring stays
         Assert.EndsWith("|Ring of Light,114,9,0,0,1,100:20,1|Gold Ring,114,5,9,0,1,1:5,0", g.Player.playerItems);
         Assert.Equal((david, 500 + 300), (PlayerPrefs.GetString("questData"), PlayerPrefs.GetInt("totalGold")));
+        string items = g.Player.playerItems, vision = "Ring of Vision,114,9,0,0,1,100:20,1";
+        g.Player.questData = "t;50;60;0;1;Ring of Vision;Raim the Fey;i;1;1"; // David's retrieve quest: one of two copies goes
+        g.Run("click close", "send PlayerScript AddItem " + vision, "send PlayerScript AddItem " + vision, "move Player 30 0 8", "press Interact", "click Complete Quest");
+        Assert.Equal(("", items + "|" + vision), (g.Player.questData, g.Player.playerItems));
         Assert.Empty(Engine.Errors);
     }
 

@@ -88,12 +88,14 @@ public class OnlineTests : IDisposable
         Assert.Empty(Engine.Errors);
 
         PlayerPrefs.FilePath = sellerSave;
-        b.Run("load 4", Open("Kristin"), "tap Kristin", "frames 2", "click Bank");
-        Assert.True(Drawn("Gold from your sold posts waits in the bank until you cash it out.\n\nBalance: 250 Gold"));
+        b.Run("load 4", "frames 2");
+        server.State.Accounts.Single(a => a.Email == "seller@x").Balance += 50; // sold meanwhile: opening the window fetches it
+        b.Run(Open("Kristin"), "tap Kristin", "frames 2", "click Bank");
+        Assert.True(Drawn("Gold from your sold posts waits in the bank until you cash it out.\n\nBalance: 300 Gold"));
         gold = b.Player.totalGold;
         b.Run("click Cash Out", "frames 2");
-        Assert.Equal(gold + 250, b.Player.totalGold);
-        Assert.Equal(gold + 250, Saved(sellerSave).gold);
+        Assert.Equal(gold + 300, b.Player.totalGold);
+        Assert.Equal(gold + 300, Saved(sellerSave).gold);
         Assert.Equal(0, server.State.Accounts.Single(a => a.Email == "seller@x").Balance);
 
         b.Run("click My Posts", "frames 2");
