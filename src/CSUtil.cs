@@ -16,12 +16,12 @@ public class CSUtil
     }
 
     /// <summary>
-    /// Returns the quotient and outputs the remainder; 7 and 2 give 3 with result 1. A zero b
+    /// Returns the quotient and outputs the remainder; 7 and 2 give 3 with remainder 1. A zero b
     /// throws DivideByZeroException.
     /// </summary>
-    public static int DivRem(int a, int b, out int result)
+    public static int DivRem(int a, int b, out int remainder)
     {
-        result = a % b;
+        remainder = a % b;
         return a / b;
     }
 

@@ -49,7 +49,7 @@ public class CameraRelativeControl : MonoBehaviour {
 	public Vector2 rotationSpeed = new Vector2(50f,25f);
 	
 	/* Array Garb */
-	private GameObject[] nubz2pwn;
+	private GameObject[] enemies;
 	
 	/* NPC Handlers */
 	private NPCHandler nh;
@@ -160,8 +160,8 @@ public class CameraRelativeControl : MonoBehaviour {
 			// Stops after the first living enemy within atkRange, so one press hits at most one
 			// target.
 			bool isAttacked = false;
-			nubz2pwn = GameObject.FindGameObjectsWithTag("ENEMY");
-			foreach(GameObject c in nubz2pwn) {
+			enemies = GameObject.FindGameObjectsWithTag("ENEMY");
+			foreach(GameObject c in enemies) {
 				// The enemy's own handler; the field set in Start stays the NPCHandler object's for
 				// the interact branch.
 				NPCHandler nh = c.GetComponent<NPCHandler>();
@@ -249,7 +249,7 @@ public class CameraRelativeControl : MonoBehaviour {
 							nh.InitTrunk();
 						}
 						if(obj.name == "Decend Dungeon") {
-							nh.InitDecend();
+							nh.InitDescend();
 						}
 						if(obj.name == "Ascend Dungeon") {
 							nh.InitAscend();

@@ -110,7 +110,7 @@ public class Combat : MonoBehaviour {
 	/// holds "id:value" stats split by ';', and entry 7 is treated as the weapon slot.
 	/// </summary>
 	public void Attack(Transform me, Transform target) {
-		string[] abilities = p.playerEquipped.Split('|');
+		string[] equippedItems = p.playerEquipped.Split('|');
 		
 		// With controlOption 0 (tap control), tap movement is turned off while the attack resolves
 		// and turned on again at the end.
@@ -130,7 +130,7 @@ public class Combat : MonoBehaviour {
 			
 			PlayerDefValue = 0;
 			
-			foreach(string a in abilities)
+			foreach(string a in equippedItems)
 			{
 				if(a != string.Empty){
 					string[] o = a.Split(',');
@@ -374,8 +374,8 @@ public class Combat : MonoBehaviour {
 				return;
 			}
 			
-			if(abilities[7] != string.Empty){
-				wepData = abilities[7].ToString().Split(',');
+			if(equippedItems[7] != string.Empty){
+				wepData = equippedItems[7].ToString().Split(',');
 				wepStats = wepData[6].ToString().Split(';');
 				
 				// Weapon type ids 27 and 28 are the ranged ones. If the weapon slot is empty,
@@ -404,12 +404,12 @@ public class Combat : MonoBehaviour {
 			// critStrikeNum. Skill 25 gives 1 in 50, or 2%. At skill 50 the range would be empty,
 			// so that case is forced to always crit.
 			int critStrikeNum = 100 - (p.critStrikeSkill*2);
-			bool ddmg = false;
+			bool isCrit = false;
 			
 			if( UnityEngine.Random.Range(0,critStrikeNum) == 0 || p.critStrikeSkill == 50){
-				ddmg = true;	
+				isCrit = true;	
 			}else{
-				ddmg = false;	
+				isCrit = false;	
 			}
 			
 			// The interaction panel shows the target even when it is out of range and nothing is
@@ -428,7 +428,7 @@ public class Combat : MonoBehaviour {
 					ac.usingMelee = true;
 					ac.usingRanged = false;
 					
-					if(abilities[7] != string.Empty && wepData[0] != string.Empty){
+					if(equippedItems[7] != string.Empty && wepData[0] != string.Empty){
 						//if player has weapon equipped
 						if(wepData[0].Contains("Sword")){
 							// Melee damage is 2 × weapon skill + the weapon's damage mods (stat id
@@ -458,7 +458,7 @@ public class Combat : MonoBehaviour {
 					
 					DmgAmt += p.strengthStat;
 					
-					if(ddmg){
+					if(isCrit){
 						DmgAmt *= 2;
 						
 						//show FCT
@@ -503,7 +503,7 @@ public class Combat : MonoBehaviour {
 					}
 					DmgAmt += p.dexterityStat;
 					
-					if(ddmg){
+					if(isCrit){
 						DmgAmt *= 2;
 					}
 					

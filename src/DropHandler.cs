@@ -80,8 +80,8 @@ public class DropHandler : MonoBehaviour{
 		
 		// Quality 3 adds a beam parented to the drop so it is destroyed along with it.
 		if(di.itemQuality == 3){
-			GameObject go2 = Instantiate(legendBeam, position, Quaternion.identity) as GameObject;
-			go2.transform.parent = go.transform;
+			GameObject beam = Instantiate(legendBeam, position, Quaternion.identity) as GameObject;
+			beam.transform.parent = go.transform;
 		}
 	}
 }

@@ -139,11 +139,11 @@ public class DroppedItem : MonoBehaviour {
 	public void Pickup(){
 		Debug.Log("Picked up Item!");
 		// The inventory is split before AddItem so the check below sees the bag as it was.
-		string[] playerp = p.playerItems.Split('|');
+		string[] items = p.playerItems.Split('|');
 		p.AddItem(itemString);
 		// Sixteen parts means fifteen filled slots after the leading empty string; then the drop
 		// stays on the ground.
-		if(playerp.Length != 16){ // one extra coz of empty string at first
+		if(items.Length != 16){ // one extra coz of empty string at first
 			Destroy(gameObject);
 			Camera.main.audio.PlayOneShot(hud.invsfx[0]);
 		}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class FloatingNum : MonoBehaviour {
 	public float Point;
-	float GetHitEffect;
+	float fadeTimer;
 	float targY;
 	Vector3 PointPosition;
 	public GUISkin Skin;
@@ -38,7 +38,7 @@ public class FloatingNum : MonoBehaviour {
 		Vector3 ScreenPosition = Camera.main.camera.WorldToScreenPoint(PointPosition);
 		// Alpha stays untouched until the effect counter passes 50, about 1.7 seconds at 30 per
 		// second, then fades over roughly 0.23 seconds.
-		GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, GUI.color.a - (GetHitEffect - 50) / 7);
+		GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, GUI.color.a - (fadeTimer - 50) / 7);
 		if (GUI.color.a < 0){
 			// Only this component is removed; the GameObject it sits on remains.
 			Destroy(this);
@@ -66,6 +66,6 @@ public class FloatingNum : MonoBehaviour {
 	void Update(){
 		// Labels drift upward 20 pixels per second.
 		targY -= Time.deltaTime * 20;
-		GetHitEffect += Time.deltaTime * 30;
+		fadeTimer += Time.deltaTime * 30;
 	}
 }

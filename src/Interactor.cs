@@ -115,7 +115,7 @@ public class Interactor : MonoBehaviour
 								} else if(target.name == "Storage Chest"){
 									nh.InitTrunk();
 								} else if(target.name == "Decend Dungeon"){
-									nh.InitDecend();
+									nh.InitDescend();
 								} else if(target.name == "Ascend Dungeon"){
 									nh.InitAscend();
 								}else if(target.name == "=D"){

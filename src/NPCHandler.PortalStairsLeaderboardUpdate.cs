@@ -37,7 +37,7 @@ public partial class NPCHandler : MonoBehaviour
         }
     }
 
-    void DescWin(int windowID)
+    void DescendWin(int windowID)
     {
         if (hud.backPressed || GUI.Button(new Rect(770, 27, 32, 32), exitButton, "PlainText"))
         {
@@ -160,7 +160,7 @@ public partial class NPCHandler : MonoBehaviour
         }
     }
 
-    void AcseWin(int windowID)
+    void AscendWin(int windowID)
     {
         if (hud.backPressed || GUI.Button(new Rect(770, 27, 32, 32), exitButton, "PlainText"))
         {
@@ -311,22 +311,22 @@ public partial class NPCHandler : MonoBehaviour
                             // Each entry is a comma-separated row with at least 11 fields: name,
                             // kills, deaths, gold earned, exp, player level, traps, furthest
                             // level, quests, gold spent, items sold.
-                            var ss = leaderboardList[i].Split(',');
+                            var row = leaderboardList[i].Split(',');
                             // The stats are parsed only when a row is clicked, and a non-numeric
                             // field throws from Convert.ToInt32.
-                            if (GUI.Button(new Rect(5, 50 * i, 370, 50), ss[0]))
+                            if (GUI.Button(new Rect(5, 50 * i, 370, 50), row[0]))
                             {
-                                lbDeaths = Convert.ToInt32(ss[2]);
-                                lbExp = Convert.ToInt32(ss[4]);
-                                lbFurthestLevel = Convert.ToInt32(ss[7]);
-                                lbGoldEarned = Convert.ToInt32(ss[3]);
-                                lbGoldSpent = Convert.ToInt32(ss[9]);
-                                lbKills = Convert.ToInt32(ss[1]);
-                                lbName = ss[0];
-                                lbPlayerLevel = Convert.ToInt32(ss[5]);
-                                lbQuestsFinished = Convert.ToInt32(ss[8]);
-                                lbTraps = Convert.ToInt32(ss[6]);
-                                lbItemsSold = Convert.ToInt32(ss[10]);
+                                lbDeaths = Convert.ToInt32(row[2]);
+                                lbExp = Convert.ToInt32(row[4]);
+                                lbFurthestLevel = Convert.ToInt32(row[7]);
+                                lbGoldEarned = Convert.ToInt32(row[3]);
+                                lbGoldSpent = Convert.ToInt32(row[9]);
+                                lbKills = Convert.ToInt32(row[1]);
+                                lbName = row[0];
+                                lbPlayerLevel = Convert.ToInt32(row[5]);
+                                lbQuestsFinished = Convert.ToInt32(row[8]);
+                                lbTraps = Convert.ToInt32(row[6]);
+                                lbItemsSold = Convert.ToInt32(row[10]);
                             }
                         }
                         GUI.EndScrollView();

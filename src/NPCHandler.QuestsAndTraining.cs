@@ -21,7 +21,7 @@ public partial class NPCHandler : MonoBehaviour {
 			hud.backPressed = false;
 		}
 		
-		int tempOld = 0;
+		int recordIndex = 0;
 		bool CheckQuest = false;
 		bool CorrectQuestItem = false;
 		itemQuest = false;
@@ -51,10 +51,10 @@ public partial class NPCHandler : MonoBehaviour {
 						
 						if(CheckQuest == true && quests[9] == "1")    // Is the quest complete?
 						{
-							// tempOld counts every entry, empty ones included, so questID matches
+							// recordIndex counts every entry, empty ones included, so questID matches
 							// the index in myQuests that RemoveAt uses later. If several records
 							// match, the last complete one wins.
-							questID = tempOld;						 // store the array ID for this quest
+							questID = recordIndex;						 // store the array ID for this quest
 							CorrectQuestItem = true;
 							
 							if(!player.CheckForItem(quests[5]) && itemQuest)            //Don't have the item? Can't Compelte the quest.
@@ -66,7 +66,7 @@ public partial class NPCHandler : MonoBehaviour {
 					}
 				
 				}
-			tempOld += 1;
+			recordIndex += 1;
 			}
 		
 			if(CheckQuest)
@@ -87,7 +87,7 @@ public partial class NPCHandler : MonoBehaviour {
 						{
 							string[] myItems = player.playerItems.Split('|');
 							
-							int tempOldies = 0;
+							int itemIndex = 0;
 							
 							foreach(string items in myItems)
 							{
@@ -97,11 +97,11 @@ public partial class NPCHandler : MonoBehaviour {
 								if(myItem[0] == myQuestReward[5])
 								{
 									//Removes the item from the player and destroys it
-									player.RemoveItem(tempOldies);
+									player.RemoveItem(itemIndex);
 									Debug.Log("Removed item!");
 									break;
 								}	
-							tempOldies += 1;
+							itemIndex += 1;
 							}
 						
 						}
@@ -211,7 +211,7 @@ public partial class NPCHandler : MonoBehaviour {
 			hud.backPressed = false;
 		}
 		
-		int tempOld = 0;
+		int recordIndex = 0;
 		bool CheckQuest = false;
 		bool CorrectQuestItem = false;
 		itemQuest = false;
@@ -238,7 +238,7 @@ public partial class NPCHandler : MonoBehaviour {
 						
 						if(CheckQuest == true && quests[9] == "1")    // Is the quest complete?
 						{
-							questID = tempOld;						 // store the array ID for this quest
+							questID = recordIndex;						 // store the array ID for this quest
 							CorrectQuestItem = true;
 							
 							if(!player.CheckForItem(quests[5]) && itemQuest)            //Don't have the item? Can't Compelte the quest.
@@ -250,7 +250,7 @@ public partial class NPCHandler : MonoBehaviour {
 					}
 				
 				}
-			tempOld += 1;
+			recordIndex += 1;
 			}
 		
 			if(CheckQuest)
@@ -271,7 +271,7 @@ public partial class NPCHandler : MonoBehaviour {
 						{
 							string[] myItems = player.playerItems.Split('|');
 							
-							int tempOldies = 0;
+							int itemIndex = 0;
 							
 							foreach(string items in myItems)
 							{
@@ -281,11 +281,11 @@ public partial class NPCHandler : MonoBehaviour {
 								if(myItem[0] == myQuestReward[5])
 								{
 									//Removes the item from the player and destroys it
-									player.RemoveItem(tempOldies);
+									player.RemoveItem(itemIndex);
 									Debug.Log("Removed item!");
 									break;
 								}	
-							tempOldies += 1;
+							itemIndex += 1;
 							}
 						
 						}
@@ -389,7 +389,7 @@ public partial class NPCHandler : MonoBehaviour {
 		
 		string[] myQuests = player.questData.Split('|');
 		
-		int tempOld = 0;
+		int recordIndex = 0;
 		bool CheckQuest = false;
 		bool CorrectQuestItem = false;
 
@@ -407,7 +407,7 @@ public partial class NPCHandler : MonoBehaviour {
 					// only on index 9.
 					if(quests[8] == "2")							 // Is this a quest about me?
 					{
-						questID = tempOld;						 // store the array ID for this quest
+						questID = recordIndex;						 // store the array ID for this quest
 
 						CheckQuest = true;
 						
@@ -419,7 +419,7 @@ public partial class NPCHandler : MonoBehaviour {
 					}
 				
 				}
-				tempOld += 1;
+				recordIndex += 1;
 			}
 		
 			if(CheckQuest)

@@ -430,7 +430,7 @@ public partial class NPCHandler : MonoBehaviour
         inter.canInteract = false;
     }
 
-    public void InitDecend()
+    public void InitDescend()
     {
         decendActive = true;
         hud.Menus = -2;
@@ -687,10 +687,10 @@ public partial class NPCHandler : MonoBehaviour
     {
         if (hazLolz)
         {
-            GameObject[] wat = GameObject.FindGameObjectsWithTag("NPC");
-            foreach (GameObject wats in wat)
+            GameObject[] npcs = GameObject.FindGameObjectsWithTag("NPC");
+            foreach (GameObject npc in npcs)
             {
-                Vector3 overheadPosition = Camera.main.WorldToScreenPoint(wats.gameObject.transform.position);
+                Vector3 overheadPosition = Camera.main.WorldToScreenPoint(npc.transform.position);
                 // Screen-space y starts at the bottom and GUI y at the top, so Screen.height - y
                 // flips it; this is drawn before ScaleUI runs, in screen pixels. The -25 centres the
                 // 50-wide face, and the -40 lifts it above the NPC.
@@ -741,8 +741,8 @@ public partial class NPCHandler : MonoBehaviour
         if (trunkActive) GUI.Window(0, new Rect(-5, -25, 810, 525), TrunkWin, string.Empty);
         if (ahActive) GUI.Window(0, new Rect(-5, -25, 810, 525), AuctionHouse, string.Empty);
         if (portalActive) GUI.Window(0, new Rect(-5, -25, 810, 525), PortalWin, string.Empty);
-        if (decendActive) GUI.Window(0, new Rect(-5, -25, 810, 525), DescWin, string.Empty);
-        if (ascendActive) GUI.Window(0, new Rect(-5, -25, 810, 525), AcseWin, string.Empty);
+        if (decendActive) GUI.Window(0, new Rect(-5, -25, 810, 525), DescendWin, string.Empty);
+        if (ascendActive) GUI.Window(0, new Rect(-5, -25, 810, 525), AscendWin, string.Empty);
         if (JuliannaActive) GUI.Window(0, new Rect(-5, -25, 810, 525), JuliWin, string.Empty);
         GUISizer.StopScaling();
     }

@@ -111,7 +111,7 @@ public class Player : MonoBehaviour {
 	/// off.
 	/// </summary>
 	void Start () {
-		InvokeRepeating ("Replensh", 2.0f, 2.0f);
+		InvokeRepeating ("Replenish", 2.0f, 2.0f);
 		if (PlayerPrefs.GetInt ("autorun") == 0) {
 			autorun = false;
 		} else {
@@ -1315,7 +1315,7 @@ public class Player : MonoBehaviour {
 	/// index 4 or 5. Each tick restores a fiftieth of the maximum, using integer division. For
 	/// example, 300 max HP restores 6 per tick, while a maximum below 50 restores nothing.
 	/// </summary>
-	public void Replensh () {
+	public void Replenish () {
 		// Autorestore during battle
 		if (!isDead && (Application.loadedLevel == 4 || Application.loadedLevel == 5)) {
 			// Plays this only when the player is at half health
@@ -1373,10 +1373,10 @@ public class Player : MonoBehaviour {
 	/// are joined with '|' in playerItems.
 	/// </summary>
 	public void AddItem(string data) {
-		string[] amountOfItems = data.Split(',');
+		string[] fields = data.Split(',');
 
 		// Any record without exactly 8 fields is ignored silently.
-		if (amountOfItems.Length != 8) {
+		if (fields.Length != 8) {
 			// do nothing, data is not legit
 			return;
 		}
@@ -1433,9 +1433,9 @@ public class Player : MonoBehaviour {
 			// Field 6 is a ';'-separated list of "attribute:value" pairs. Ids 2 to 5 are stats and
 			// 14 to 20 are skills. The decreases are given a cost of 0, so spent point balances
 			// are left untouched.
-			string[] items2 = playerEquipped.Split ('|');
+			string[] equippedItems = playerEquipped.Split ('|');
 			// Split by commas
-			string[] item = items2 [index].ToString().Split(',');	
+			string[] item = equippedItems [index].ToString().Split(',');	
 			// Split by ;
 			string[] attributesArray = item [6].ToString().Split(';');
 			
@@ -1480,7 +1480,7 @@ public class Player : MonoBehaviour {
 
 			// The slot is replaced by an empty string rather than removed, so every other slot
 			// keeps its index, which is its type id.
-			List<string> newStringTemp = new List<string> (items2);
+			List<string> newStringTemp = new List<string> (equippedItems);
 			newStringTemp.RemoveAt (index);
 			newStringTemp.Insert (index, string.Empty);
 			string[] newString = newStringTemp.ToArray ();
@@ -1578,10 +1578,10 @@ public class Player : MonoBehaviour {
 				// In the swap path, the previously equipped item takes the used item's inventory
 				// position, so the inventory count is unchanged and no capacity check is needed.
 				// The new item's attributes are added and the old item's attributes are removed.
-				string tempItem = equippedItems[Convert.ToInt32(item[2])];
-				string tempItem2 = items[InvIndex];
-				equippedItems[Convert.ToInt32(item[2])] = tempItem2;
-				items[InvIndex] = tempItem;
+				string equippedItem = equippedItems[Convert.ToInt32(item[2])];
+				string usedItem = items[InvIndex];
+				equippedItems[Convert.ToInt32(item[2])] = usedItem;
+				items[InvIndex] = equippedItem;
 				string[] attributesArray = item [6].ToString().Split(';');
 				foreach (string attribute in attributesArray) {
 					string[] v = attribute.Split(':');
@@ -1621,9 +1621,9 @@ public class Player : MonoBehaviour {
 				}
 				// The displaced item must be a full record. Field 6 is read from it, so an empty
 				// or short slot string would fail to index here.
-				string[] tempAttributesArray = tempItem.ToString().Split(',');
-				string[] tempattributesArray = tempAttributesArray[6].ToString().Split(';');
-				foreach(string attribute in tempattributesArray) {
+				string[] equippedFields = equippedItem.ToString().Split(',');
+				string[] equippedAttributes = equippedFields[6].ToString().Split(';');
+				foreach(string attribute in equippedAttributes) {
 					Debug.Log(attribute);
 					string[] v = attribute.Split(':');
 					if(v[0] == "2") {
@@ -1677,10 +1677,10 @@ public class Player : MonoBehaviour {
 		string[] parts = itemString.Split(',');
 		// Instantiate item emitter
 		GameObject g = Instantiate (itemEmitter, pos, Quaternion.identity) as GameObject;
-		DroppedItem goldScript = g.AddComponent<DroppedItem>();
-		goldScript.isGold = false;
-		goldScript.itemString = itemString;
-		goldScript.itemLabel = parts[0];
+		DroppedItem droppedItem = g.AddComponent<DroppedItem>();
+		droppedItem.isGold = false;
+		droppedItem.itemString = itemString;
+		droppedItem.itemLabel = parts[0];
 	}
 
 	/// <summary>
@@ -1691,9 +1691,9 @@ public class Player : MonoBehaviour {
 		string[] items = playerItems.Split('|');
 		
 		foreach(string item in items) {
-			string[] amountOfItems = item.Split(',');
+			string[] fields = item.Split(',');
 			// Check if it is the same item
-			if(amountOfItems[0] == itemName) {
+			if(fields[0] == itemName) {
 				// Return true, we have the item
 				return true;
 			}
@@ -1701,9 +1701,9 @@ public class Player : MonoBehaviour {
 
 		string[] itemsEquipped = playerEquipped.Split('|');
 		foreach(string item2 in itemsEquipped) {
-			string[] amountOfItems2 = item2.Split(',');
+			string[] equippedFields = item2.Split(',');
 			// Check if it is the same item
-			if(amountOfItems2[0] == itemName) {
+			if(equippedFields[0] == itemName) {
 				// Return true, we have the item
 				return true;
 			}
@@ -1724,8 +1724,8 @@ public class Player : MonoBehaviour {
 			return;
 		}
 		if (chest == 0 && PlayerPrefs.GetInt ("storage1status") == 1) {
-			string[] retrievedItem = storage1.Split ('|');
-			string item = retrievedItem [index];
+			string[] chestItems = storage1.Split ('|');
+			string item = chestItems [index];
 			{
 				if (playerItems == string.Empty) {
 					playerItems = item;
@@ -1738,13 +1738,13 @@ public class Player : MonoBehaviour {
 				}
 			}
 			// The record is appended to the inventory first and only then removed from the chest.
-			List<string> removeItem = new List<string> (retrievedItem);
+			List<string> removeItem = new List<string> (chestItems);
 			removeItem.RemoveAt (index);
 			string[] removedItem = removeItem.ToArray ();
 			storage1 = string.Join ("|", removedItem);
 		} else if (chest == 1 && PlayerPrefs.GetInt ("storage2status") == 1) {
-			string[] retrievedItem = storage2.Split ('|');
-			string item = retrievedItem [index];
+			string[] chestItems = storage2.Split ('|');
+			string item = chestItems [index];
 			{
 				if (playerItems == string.Empty) {
 					playerItems = item;
@@ -1756,13 +1756,13 @@ public class Player : MonoBehaviour {
 					playerItems = string.Join ("|", newString);
 				}
 			}
-			List<string> removeItem = new List<string> (retrievedItem);
+			List<string> removeItem = new List<string> (chestItems);
 			removeItem.RemoveAt (index);
 			string[] removedItem = removeItem.ToArray ();
 			storage2 = string.Join ("|", removedItem);
 		} else if (chest == 2 && PlayerPrefs.GetInt ("storage3status") == 1) {
-			string[] retrievedItem = storage3.Split ('|');
-			string item = retrievedItem [index];
+			string[] chestItems = storage3.Split ('|');
+			string item = chestItems [index];
 			{
 				if (playerItems == string.Empty) {
 					playerItems = item;
@@ -1774,7 +1774,7 @@ public class Player : MonoBehaviour {
 					playerItems = string.Join ("|", newString);
 				}
 			}
-			List<string> removeItem = new List<string> (retrievedItem);
+			List<string> removeItem = new List<string> (chestItems);
 			removeItem.RemoveAt (index);
 			string[] removedItem = removeItem.ToArray ();
 			storage3 = string.Join ("|", removedItem);

@@ -136,13 +136,13 @@ public class QuestGenerator : MonoBehaviour {
         }
 
 
-        // Rewards scale with level: at level 3 with a roll of 2.0, Bonus is 100*2*3 = 600 and Gold
-        // is 50*2*3 = 300.
-        int Bonus = (int)(100f * UnityEngine.Random.Range(1f, 10f) * DungeonLevel);
-        int Gold = (int)(50f * UnityEngine.Random.Range(1f, 10f) * DungeonLevel);
+        // Rewards scale with level: at level 3 with a roll of 2.0, Gold is 100*2*3 = 600 and
+        // Experience is 50*2*3 = 300.
+        int Gold = (int)(100f * UnityEngine.Random.Range(1f, 10f) * DungeonLevel);
+        int Experience = (int)(50f * UnityEngine.Random.Range(1f, 10f) * DungeonLevel);
 
-        // Field order is text;bonus;gold;type;level;item;monster;icon, and QuestHandler reads by
+        // Field order is text;gold;experience;type;level;item;monster;icon, and QuestHandler reads by
         // these positions.
-        return Quest + ";" + Bonus.ToString() + ";" + Gold.ToString() + ";" + randomQuestType.ToString() + ";" + DungeonLevel.ToString() + ";" + item + ";" + monster + ";" + questIcon;
+        return Quest + ";" + Gold.ToString() + ";" + Experience.ToString() + ";" + randomQuestType.ToString() + ";" + DungeonLevel.ToString() + ";" + item + ";" + monster + ";" + questIcon;
     }
 }

@@ -145,7 +145,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void ReplenshHealsAFiftiethEveryTwoSecondsWithASoundAtHalfHealth()
+    public void ReplenishHealsAFiftiethEveryTwoSecondsWithASoundAtHalfHealth()
     {
         var g = new Game(4);
         var p = g.Player;
