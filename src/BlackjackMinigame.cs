@@ -30,7 +30,7 @@ public class BlackjackMinigame : MonoBehaviour
         {
             // The window rect overhangs the screen on every side so the default window frame and
             // title bar fall outside the visible area.
-            GUI.Window(0, new Rect(-5f, -25f, (float)(Screen.width + 10), (float)(Screen.height + 45)), new GUI.WindowFunction(this.BlackjackWin), string.Empty);
+            GUI.Window(0, new Rect(-5f, -25f, Screen.width + 10, Screen.height + 45), this.BlackjackWin, string.Empty);
         }
     }
 
@@ -40,8 +40,8 @@ public class BlackjackMinigame : MonoBehaviour
         // not a demo.
         if (Destiny.isDemo)
         {
-            GUI.Label(new Rect(70f, 100f, (float)(Screen.width - 140), (float)(Screen.height - 200)), "Sorry, but this mini-game is not available in the demo version of Destiny, in order to play this mini-game, and many others - please purchase the paid version of our game for unlimited access plus loads of other features!\n\nWould you like to purchase Destiny now?", "PlainText");
-            if (GUI.Button(new Rect(70f, (float)(Screen.height - 70), 350f, 64f), "Purchase Destiny"))
+            GUI.Label(new Rect(70f, 100f, Screen.width - 140, Screen.height - 200), "Sorry, but this mini-game is not available in the demo version of Destiny, in order to play this mini-game, and many others - please purchase the paid version of our game for unlimited access plus loads of other features!\n\nWould you like to purchase Destiny now?", "PlainText");
+            if (GUI.Button(new Rect(70f, Screen.height - 70, 350f, 64f), "Purchase Destiny"))
             {
                 // Every platform other than Android is sent to the iTunes link.
                 if (Application.platform == RuntimePlatform.Android)
@@ -53,7 +53,7 @@ public class BlackjackMinigame : MonoBehaviour
                     Application.OpenURL("itms://itunes.com/apps/IOS_APP_ID_PLACEHOLDER");
                 }
             }
-            if (GUI.Button(new Rect((float)(Screen.width - 260), (float)(Screen.height - 70), 200f, 64f), "No thanks."))
+            if (GUI.Button(new Rect(Screen.width - 260, Screen.height - 70, 200f, 64f), "No thanks."))
             {
                 // Hides the whole window; nothing here turns it back on.
                 this.BJActive = false;
@@ -63,14 +63,14 @@ public class BlackjackMinigame : MonoBehaviour
         {
             if (this.betting)
             {
-                GUI.Label(new Rect(50f, (float)(Screen.height - 150), (float)(Screen.width - 100), 64f), "Please enter your bet!", "BlackText");
+                GUI.Label(new Rect(50f, Screen.height - 150, Screen.width - 100, 64f), "Please enter your bet!", "BlackText");
                 // The slider yields any float from 2 to 500.
-                this.betAmount = GUI.HorizontalSlider(new Rect(150f, (float)(Screen.height - 55), (float)(Screen.width - 400), 30f), this.betAmount, 2f, 500f);
+                this.betAmount = GUI.HorizontalSlider(new Rect(150f, Screen.height - 55, Screen.width - 400, 30f), this.betAmount, 2f, 500f);
                 // Flooring keeps the shown value, button text and deducted gold whole, so a slider
                 // at 37.8 bets 37.
                 this.betAmount = Mathf.Floor(this.betAmount);
-                GUI.Label(new Rect(75f, (float)(Screen.height - 75), 200f, 30f), this.betAmount.ToString(), "PlainText");
-                if (GUI.Button(new Rect((float)(Screen.width - 230), (float)(Screen.height - 75), 200f, 64f), "Bet " + this.betAmount.ToString()))
+                GUI.Label(new Rect(75f, Screen.height - 75, 200f, 30f), this.betAmount.ToString(), "PlainText");
+                if (GUI.Button(new Rect(Screen.width - 230, Screen.height - 75, 200f, 64f), "Bet " + this.betAmount.ToString()))
                 {
                     // Gold is taken before any hand is played, and no balance check is made here.
                     this.player.DeductGold(Convert.ToInt32(this.betAmount));

@@ -134,7 +134,7 @@ public class Combat : MonoBehaviour {
 			{
 				if(a != string.Empty){
 					string[] o = a.Split(',');
-					string[] stats = o[6].ToString().Split(';');
+					string[] stats = o[6].Split(';');
 				
 					foreach(string s in stats){
 						string[] f = s.Split(':');
@@ -375,8 +375,8 @@ public class Combat : MonoBehaviour {
 			}
 			
 			if(equippedItems[7] != string.Empty){
-				wepData = equippedItems[7].ToString().Split(',');
-				wepStats = wepData[6].ToString().Split(';');
+				wepData = equippedItems[7].Split(',');
+				wepStats = wepData[6].Split(';');
 				
 				// Weapon type ids 27 and 28 are the ranged ones. If the weapon slot is empty,
 				// the attack is an unarmed melee one.

@@ -38,7 +38,7 @@ public class DropHandler : MonoBehaviour{
 		// Luck adds a flat 5 gold per point: 100 gold with luck 3 drops 115.
 		int _amount = amount + (p.luckSkill*5);
 		// Hardcore scales the total by 1.5 and truncates: 115 becomes 172.
-		if(p.hardcore == 1) _amount = (int) (((float)_amount) * 1.5f);
+		if(p.hardcore == 1) _amount = (int) (_amount * 1.5f);
 		di.isGold = true;
 		di.goldAmt = _amount;
 

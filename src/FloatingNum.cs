@@ -35,7 +35,7 @@ public class FloatingNum : MonoBehaviour {
 	
 	void OnGUI(){
 		GUI.skin = Skin;
-		Vector3 ScreenPosition = Camera.main.camera.WorldToScreenPoint(PointPosition);
+		Vector3 ScreenPosition = Camera.main.WorldToScreenPoint(PointPosition);
 		// Alpha stays untouched until the effect counter passes 50, about 1.7 seconds at 30 per
 		// second, then fades over roughly 0.23 seconds.
 		GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, GUI.color.a - (fadeTimer - 50) / 7);

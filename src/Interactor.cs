@@ -178,7 +178,7 @@ public class Interactor : MonoBehaviour
 			GUI.Label (new Rect (230, 0, 320, 30), targetName, nameText);
 			// Bar width is 200 times the health fraction. For example, 30 of 120 HP gives 50
 			// pixels.
-			GUI.DrawTexture (new Rect (300, 35, 200 * ((float)targetHP / (float)targetMaxHP), 10), healthBar);
+			GUI.DrawTexture (new Rect (300, 35, 200 * ((float)targetHP / targetMaxHP), 10), healthBar);
 			GUI.Label (new Rect (230, 50, 320, 30), targetDesc, "FloatingText");
 		}
 	}

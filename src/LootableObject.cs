@@ -49,7 +49,7 @@ public class LootableObject : MonoBehaviour
 				// Damage is 5 to 9 times the level, so 7 at level 4 deals 28.
 				int traplvl = Random.Range(5, 10) * p.CurrentDungeonLevel;
 
-				GameObject clone = Instantiate(go, gameObject.transform.position, Quaternion.identity) as GameObject;
+				Instantiate(go, gameObject.transform.position, Quaternion.identity);
 				p.DeductHealth(traplvl);
 				
 				FloatingNum fn = GameObject.Find("Player").AddComponent<FloatingNum>();

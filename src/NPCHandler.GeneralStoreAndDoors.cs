@@ -95,7 +95,7 @@ public partial class NPCHandler : MonoBehaviour {
 								
 								itemData = stringArray[slotID];
 								itemCost = System.Convert.ToInt32(playerItem[3]);
-								string[] tempStats = playerItem[6].ToString().Split(';');
+								string[] tempStats = playerItem[6].Split(';');
 								foreach(string o in tempStats)
 								{
 									string[] stats = o.Split(':');
@@ -318,7 +318,7 @@ public partial class NPCHandler : MonoBehaviour {
 								
 								Debug.Log("Orginal Value: " + System.Convert.ToInt32(stringArray[3]) + " Barter Stat: " + player.barterSkill + " Discount/Markup: " + (System.Convert.ToSingle(player.barterSkill) * 0.05f + 1f) + " Price after Discount/Markup: " + (System.Convert.ToInt32((System.Convert.ToSingle(stringArray[3]) / 2f) * (System.Convert.ToSingle(player.barterSkill) * 0.05f + 1f))));
 								
-								string[] tempStats = stringArray[6].ToString().Split(';');
+								string[] tempStats = stringArray[6].Split(';');
 								foreach(string o in tempStats)
 								{
 									string[] stats = o.Split(':');

@@ -74,7 +74,7 @@ public partial class NPCHandler : MonoBehaviour {
 				if(CorrectQuestItem)
 				{
 					//these are the rewards for the specific quest this player has completed.
-					string[] myQuestReward = myQuests[questID].ToString().Split(';');
+					string[] myQuestReward = myQuests[questID].Split(';');
 
 					//Displays the Quests Info, Gold and XP Rewards
 					GUI.Label( new Rect (70, 100, 660, 280), "I see you have completed your task! That is very good news indeed! Here is your reward as promised.\n\nRewards:\nGold: " + 		 myQuestReward[1] + "\nExperience: " + myQuestReward[2], "PlainText");
@@ -116,9 +116,8 @@ public partial class NPCHandler : MonoBehaviour {
 						// questData is rebuilt from the same split that chose questID, so the
 						// record removed is the one whose rewards were just paid.
 						stringList.RemoveAt(questID);
-						string[] newQuests = stringList.ToArray();
 									
-						player.questData = string.Join("|", newQuests);
+						player.questData = string.Join("|", stringList.ToArray());
 									
 						//Sound effect, Quest giver active not active
 							
@@ -258,7 +257,7 @@ public partial class NPCHandler : MonoBehaviour {
 				if(CorrectQuestItem)
 				{
 					//these are the rewards for the specific quest this player has completed.
-					string[] myQuestReward = myQuests[questID].ToString().Split(';');
+					string[] myQuestReward = myQuests[questID].Split(';');
 
 					//Displays the Quests Info, Gold and XP Rewards
 					GUI.Label( new Rect (70, 100, 660, 280), "I see you have completed your task! That is very good news indeed! Here is your reward as promised.\n\nRewards:\nGold: " + 		 myQuestReward[1] + "\nExperience: " + myQuestReward[2], "PlainText");
@@ -296,9 +295,8 @@ public partial class NPCHandler : MonoBehaviour {
 						//Removes the Quest from the Player class.
 						List<string> stringList = new List<string>(myQuests);
 						stringList.RemoveAt(questID);
-						string[] newQuests = stringList.ToArray();
 									
-						player.questData = string.Join("|", newQuests);
+						player.questData = string.Join("|", stringList.ToArray());
 									
 						//Sound effect, Quest giver active not active
 							
@@ -427,7 +425,7 @@ public partial class NPCHandler : MonoBehaviour {
 				if(CorrectQuestItem)
 				{
 					//these are the rewards for the specific quest this player has completed.
-					string[] myQuestReward = myQuests[questID].ToString().Split(';');
+					string[] myQuestReward = myQuests[questID].Split(';');
 
 					//Displays the Quests Info, Gold and XP Rewards
 					GUI.Label( new Rect (70, 100, 660, 280), "I have heard news that Tyler the Creator has been defeated, this is excellent news! Here is the lump sum of gold I promised as reward!\n\nAnd as an extra reward, here is a family heirloom of mine, the 'Ring of Secrets'! It is said to contain a very magical power you can't find anywhere else! But sadly I could never figure it out! Perhaps you'll have more luck!\n\nRewards:\nGold: " + 		 myQuestReward[1] + "\nExperience: " + myQuestReward[2], "PlainText");
@@ -444,9 +442,8 @@ public partial class NPCHandler : MonoBehaviour {
 						//Removes the Quest from the Player class.
 						List<string> stringList = new List<string>(myQuests);
 						stringList.RemoveAt(questID);
-						string[] newQuests = stringList.ToArray();
 									
-						player.questData = string.Join("|", newQuests);
+						player.questData = string.Join("|", stringList.ToArray());
 									
 						//Sound effect, Quest giver active not active
 							

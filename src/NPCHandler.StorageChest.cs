@@ -132,7 +132,7 @@ public partial class NPCHandler : MonoBehaviour {
                                     // Mods are separated by ';', and each mod is a "code:value"
                                     // pair. Every mod needs a ':', because its[1] is read for most
                                     // codes.
-                                    string[] itemMods = storeItem[6].ToString().Split(';');
+                                    string[] itemMods = storeItem[6].Split(';');
 
                                     // Codes 6 and 7 print fixed amounts and ignore the value.
                                     // Codes not listed here add nothing.
@@ -200,7 +200,7 @@ public partial class NPCHandler : MonoBehaviour {
                                     // The item's type index also picks the equipped slot, so
                                     // itemTyp must be below the number of '|' sections in
                                     // playerEquipped.
-                                    string[] playerEqSlots = playerEq[itemTyp].ToString().Split(',');
+                                    string[] playerEqSlots = playerEq[itemTyp].Split(',');
 
                                     // An empty slot means nothing of this kind is equipped. The
                                     // split above still gives one empty field, which is not read.
@@ -210,7 +210,7 @@ public partial class NPCHandler : MonoBehaviour {
                                         playerItemValue = Convert.ToInt32(playerEqSlots[3]);
                                         // An equipped record uses the same field layout as a
                                         // stored one: 0 name, 3 value, 6 mods.
-                                        string[] itmStats = playerEqSlots[6].ToString().Split(';');
+                                        string[] itmStats = playerEqSlots[6].Split(';');
 
                                         // The equipped item uses different codes for Health and
                                         // Mana (21 to 28, each a fixed amount) than the stored
@@ -415,7 +415,7 @@ public partial class NPCHandler : MonoBehaviour {
                                     itemTyp = Convert.ToInt32(storeItem[2]);
                                     itemValue = Convert.ToInt32(storeItem[3]);
                                     slotIconID = Convert.ToInt32(storeItem[1]);
-                                    string[] itemMods = storeItem[6].ToString().Split(';');
+                                    string[] itemMods = storeItem[6].Split(';');
 
                                     foreach (string item in itemMods)
                                     {
@@ -480,13 +480,13 @@ public partial class NPCHandler : MonoBehaviour {
 
                                     // playerEq[itemTyp] must exist for every item type index found
                                     // in this chest.
-                                    string[] playerEqSlots = playerEq[itemTyp].ToString().Split(',');
+                                    string[] playerEqSlots = playerEq[itemTyp].Split(',');
 
                                     if (playerEq[itemTyp] != string.Empty)
                                     {
                                         playerItemName = playerEqSlots[0];
                                         playerItemValue = Convert.ToInt32(playerEqSlots[3]);
-                                        string[] itmStats = playerEqSlots[6].ToString().Split(';');
+                                        string[] itmStats = playerEqSlots[6].Split(';');
 
                                         foreach (string item in itmStats)
                                         {
@@ -702,7 +702,7 @@ public partial class NPCHandler : MonoBehaviour {
                                     itemTyp = Convert.ToInt32(storeItem[2]);
                                     itemValue = Convert.ToInt32(storeItem[3]);
                                     slotIconID = Convert.ToInt32(storeItem[1]);
-                                    string[] itemMods = storeItem[6].ToString().Split(';');
+                                    string[] itemMods = storeItem[6].Split(';');
 
                                     foreach (string item in itemMods)
                                     {
@@ -766,13 +766,13 @@ public partial class NPCHandler : MonoBehaviour {
                                     }
 
                                     // The item type index must be in range for playerEquipped.
-                                    string[] playerEqSlots = playerEq[itemTyp].ToString().Split(',');
+                                    string[] playerEqSlots = playerEq[itemTyp].Split(',');
 
                                     if (playerEq[itemTyp] != string.Empty)
                                     {
                                         playerItemName = playerEqSlots[0];
                                         playerItemValue = Convert.ToInt32(playerEqSlots[3]);
-                                        string[] itmStats = playerEqSlots[6].ToString().Split(';');
+                                        string[] itmStats = playerEqSlots[6].Split(';');
 
                                         foreach (string item in itmStats)
                                         {
@@ -981,7 +981,7 @@ public partial class NPCHandler : MonoBehaviour {
                             itemTyp = Convert.ToInt32(playerItem[2]);
                             itemValue = Convert.ToInt32(playerItem[3]);
                             slotIconID = Convert.ToInt32(playerItem[1]);
-                            string[] itemMods = playerItem[6].ToString().Split(';');
+                            string[] itemMods = playerItem[6].Split(';');
                             // num counts mods so the last one can be left without a separator.
                             int num = 0;
 

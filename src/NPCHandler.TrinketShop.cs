@@ -95,13 +95,13 @@ public partial class NPCHandler : MonoBehaviour
 							{
 								BuyitemValue = Convert.ToInt32(shopItem[3]);
 							}
-							Debug.Log("Orginal Value: " + Convert.ToInt32(shopItem[3]) + " Barter Stat: " + player.barterSkill + " Discount/Markup: " + ((float)player.barterSkill * 0f + 1f) + " Price after Discount/Markup: " + (float)Convert.ToInt32(shopItem[3]) * ((float)player.barterSkill * 0f + 1f));
+							Debug.Log("Orginal Value: " + Convert.ToInt32(shopItem[3]) + " Barter Stat: " + player.barterSkill + " Discount/Markup: " + (player.barterSkill * 0f + 1f) + " Price after Discount/Markup: " + Convert.ToInt32(shopItem[3]) * (player.barterSkill * 0f + 1f));
 							itemData = shopItems[slotID];
 							itemCost = Convert.ToInt32(shopItem[3]);
 							// Stats are ';'-separated "id:value" pairs. Damage (0) and Defence (1)
 							// end in a newline. Every other stat is followed by " - " unless it is
 							// the last one.
-							string[] buyStats = shopItem[6].ToString().Split(';');
+							string[] buyStats = shopItem[6].Split(';');
 							int statIndex = 0;
 							foreach (string stat in buyStats)
 							{
@@ -182,12 +182,12 @@ public partial class NPCHandler : MonoBehaviour
 							}
 							// An empty slot string still splits into one empty field, so this
 							// split is safe. The fields are only read after the empty check.
-							string[] equippedItem = equippedItems[equipSlot].ToString().Split(',');
+							string[] equippedItem = equippedItems[equipSlot].Split(',');
 							if (equippedItems[equipSlot] != string.Empty)
 							{
 								playerItemName = equippedItem[0];
 								playerItemValue = Convert.ToInt32(equippedItem[3]);
-								string[] equippedStats = equippedItem[6].ToString().Split(';');
+								string[] equippedStats = equippedItem[6].Split(';');
 								int equippedStatIndex = 0;
 								foreach (string equippedStat in equippedStats)
 								{
@@ -320,8 +320,7 @@ public partial class NPCHandler : MonoBehaviour
 						string[] remainingItems = chaseItems.Split('|');
 						List<string> itemList = new List<string>(remainingItems);
 						itemList.RemoveAt(slotID);
-						string[] updatedItems = itemList.ToArray();
-						chaseItems = string.Join("|", updatedItems);
+						chaseItems = string.Join("|", itemList.ToArray());
 						BuyitemName = string.Empty;
 						AudioSource.PlayClipAtPoint(storeSfx[1], GameObject.Find("Camera").transform.position);
 					}
@@ -410,7 +409,7 @@ public partial class NPCHandler : MonoBehaviour
 							Debug.Log("Orginal Value: " + Convert.ToInt32(playerItem[3]) + " Barter Stat: " + player.barterSkill + " Discount/Markup: " + (Convert.ToSingle(player.barterSkill) * 0.05f + 1f) + " Price after Discount/Markup: " + Convert.ToInt32(Convert.ToSingle(playerItem[3]) / 2f * (Convert.ToSingle(player.barterSkill) * 0.05f + 1f)));
 							// Here every stat ends in a newline. Ids 21 to 28 show a fixed Health
 							// or Mana amount and ignore the value after ':'.
-							string[] itemStatList = playerItem[6].ToString().Split(';');
+							string[] itemStatList = playerItem[6].Split(';');
 							foreach (string stat in itemStatList)
 							{
 								string[] statParts = stat.Split(':');

@@ -1397,8 +1397,7 @@ public class Player : MonoBehaviour {
 					// add id of item to temporary string, create new array with that information
 					List<string> newStringTemp = new List<string> (items);
 					newStringTemp.Add (data);
-					string[] newString = newStringTemp.ToArray ();
-					playerItems = string.Join ("|", newString);
+					playerItems = string.Join ("|", newStringTemp.ToArray ());
 				}
 			}
 		}
@@ -1415,8 +1414,7 @@ public class Player : MonoBehaviour {
 		// remove item
 		List<string> newStringTemp = new List<string>(items);
 		newStringTemp.RemoveAt(index);
-		string[] newString = newStringTemp.ToArray();
-		playerItems = string.Join("|", newString);
+		playerItems = string.Join("|", newStringTemp.ToArray());
 	}
 
 	/// <summary>
@@ -1435,9 +1433,9 @@ public class Player : MonoBehaviour {
 			// are left untouched.
 			string[] equippedItems = playerEquipped.Split ('|');
 			// Split by commas
-			string[] item = equippedItems [index].ToString().Split(',');	
+			string[] item = equippedItems [index].Split(',');	
 			// Split by ;
-			string[] attributesArray = item [6].ToString().Split(';');
+			string[] attributesArray = item [6].Split(';');
 			
 			// Split again so we can check it
 			Debug.Log(item[6]);
@@ -1483,8 +1481,7 @@ public class Player : MonoBehaviour {
 			List<string> newStringTemp = new List<string> (equippedItems);
 			newStringTemp.RemoveAt (index);
 			newStringTemp.Insert (index, string.Empty);
-			string[] newString = newStringTemp.ToArray ();
-			playerEquipped = string.Join ("|", newString);
+			playerEquipped = string.Join ("|", newStringTemp.ToArray ());
 			AddItem (string.Join(",", item));
 			// BuildChar refreshes the hero after the equipment string changes. It looks up an
 			// object named "Player" that carries a BuildHero component.
@@ -1501,7 +1498,7 @@ public class Player : MonoBehaviour {
 	public void Use (int InvIndex) {
 		string[] items = playerItems.Split ('|');
 		// Split by commas
-		string[] item = items [InvIndex].ToString().Split(',');
+		string[] item = items [InvIndex].Split(',');
 		string[] equippedItems = playerEquipped.Split ('|');
 
 		if (item [2] == "8") {
@@ -1535,7 +1532,7 @@ public class Player : MonoBehaviour {
 				equippedItems [Convert.ToInt32(item[2])] = items[InvIndex];
 				playerEquipped = string.Join("|", equippedItems);
 				RemoveItem (InvIndex);
-				string[] attributesArray = item [6].ToString ().Split(';');
+				string[] attributesArray = item [6].Split(';');
 				foreach (string attribute in attributesArray) {
 					string[] v = attribute.Split(':');
 					if (v [0] == "2") {
@@ -1582,7 +1579,7 @@ public class Player : MonoBehaviour {
 				string usedItem = items[InvIndex];
 				equippedItems[Convert.ToInt32(item[2])] = usedItem;
 				items[InvIndex] = equippedItem;
-				string[] attributesArray = item [6].ToString().Split(';');
+				string[] attributesArray = item [6].Split(';');
 				foreach (string attribute in attributesArray) {
 					string[] v = attribute.Split(':');
 					if(v[0] == "2") {
@@ -1621,8 +1618,8 @@ public class Player : MonoBehaviour {
 				}
 				// The displaced item must be a full record. Field 6 is read from it, so an empty
 				// or short slot string would fail to index here.
-				string[] equippedFields = equippedItem.ToString().Split(',');
-				string[] equippedAttributes = equippedFields[6].ToString().Split(';');
+				string[] equippedFields = equippedItem.Split(',');
+				string[] equippedAttributes = equippedFields[6].Split(';');
 				foreach(string attribute in equippedAttributes) {
 					Debug.Log(attribute);
 					string[] v = attribute.Split(':');
@@ -1733,15 +1730,13 @@ public class Player : MonoBehaviour {
 					// add id of item to temporary string, create new array with that information
 					List<string> newStringTemp = new List<string> (playerItems.Split ('|'));
 					newStringTemp.Add (item);
-					string[] newString = newStringTemp.ToArray ();
-					playerItems = string.Join ("|", newString);
+					playerItems = string.Join ("|", newStringTemp.ToArray ());
 				}
 			}
 			// The record is appended to the inventory first and only then removed from the chest.
 			List<string> removeItem = new List<string> (chestItems);
 			removeItem.RemoveAt (index);
-			string[] removedItem = removeItem.ToArray ();
-			storage1 = string.Join ("|", removedItem);
+			storage1 = string.Join ("|", removeItem.ToArray ());
 		} else if (chest == 1 && PlayerPrefs.GetInt ("storage2status") == 1) {
 			string[] chestItems = storage2.Split ('|');
 			string item = chestItems [index];
@@ -1752,14 +1747,12 @@ public class Player : MonoBehaviour {
 					// add id of item to temporary string, create new array with that information
 					List<string> newStringTemp = new List<string> (playerItems.Split ('|'));
 					newStringTemp.Add (item);
-					string[] newString = newStringTemp.ToArray ();
-					playerItems = string.Join ("|", newString);
+					playerItems = string.Join ("|", newStringTemp.ToArray ());
 				}
 			}
 			List<string> removeItem = new List<string> (chestItems);
 			removeItem.RemoveAt (index);
-			string[] removedItem = removeItem.ToArray ();
-			storage2 = string.Join ("|", removedItem);
+			storage2 = string.Join ("|", removeItem.ToArray ());
 		} else if (chest == 2 && PlayerPrefs.GetInt ("storage3status") == 1) {
 			string[] chestItems = storage3.Split ('|');
 			string item = chestItems [index];
@@ -1770,14 +1763,12 @@ public class Player : MonoBehaviour {
 					// add id of item to temporary string, create new array with that information
 					List<string> newStringTemp = new List<string> (playerItems.Split ('|'));
 					newStringTemp.Add (item);
-					string[] newString = newStringTemp.ToArray ();
-					playerItems = string.Join ("|", newString);
+					playerItems = string.Join ("|", newStringTemp.ToArray ());
 				}
 			}
 			List<string> removeItem = new List<string> (chestItems);
 			removeItem.RemoveAt (index);
-			string[] removedItem = removeItem.ToArray ();
-			storage3 = string.Join ("|", removedItem);
+			storage3 = string.Join ("|", removeItem.ToArray ());
 		}
 	}
 	
@@ -1801,16 +1792,14 @@ public class Player : MonoBehaviour {
 					// add id of item to temporary string, create new array with that information
 					List<string> newStringTemp = new List<string> (storage1.Split ('|'));
 					newStringTemp.Add (item);
-					string[] newString = newStringTemp.ToArray ();
-					storage1 = string.Join ("|", newString);
+					storage1 = string.Join ("|", newStringTemp.ToArray ());
 				}
 				{
 					// The record is removed from the inventory only after it has been added to the
 					// chest.
 					List<string> newStringTemp2 = new List<string> (storeItem);
 					newStringTemp2.RemoveAt (InvIndex);
-					string[] newString2 = newStringTemp2.ToArray ();
-					playerItems = string.Join ("|", newString2);
+					playerItems = string.Join ("|", newStringTemp2.ToArray ());
 				}
 			}
 		} else if (storage == 1 && PlayerPrefs.GetInt ("storage2status") == 1) {
@@ -1823,14 +1812,12 @@ public class Player : MonoBehaviour {
 					// add id of item to temporary string, create new array with that information
 					List<string> newStringTemp = new List<string> (storage2.Split ('|'));
 					newStringTemp.Add (item);
-					string[] newString = newStringTemp.ToArray ();
-					storage2 = string.Join ("|", newString);
+					storage2 = string.Join ("|", newStringTemp.ToArray ());
 				}
 				{
 					List<string> newStringTemp2 = new List<string> (storeItem);
 					newStringTemp2.RemoveAt (InvIndex);
-					string[] newString2 = newStringTemp2.ToArray ();
-					playerItems = string.Join ("|", newString2);
+					playerItems = string.Join ("|", newStringTemp2.ToArray ());
 				}
 			}
 		} else if (storage == 2 && PlayerPrefs.GetInt ("storage3status") == 1) {
@@ -1843,14 +1830,12 @@ public class Player : MonoBehaviour {
 					// add id of item to temporary string, create new array with that information
 					List<string> newStringTemp = new List<string> (storage3.Split ('|'));
 					newStringTemp.Add (item);
-					string[] newString = newStringTemp.ToArray ();
-					storage3 = string.Join ("|", newString);
+					storage3 = string.Join ("|", newStringTemp.ToArray ());
 				}
 				{
 					List<string> newStringTemp2 = new List<string> (storeItem);
 					newStringTemp2.RemoveAt (InvIndex);
-					string[] newString2 = newStringTemp2.ToArray ();
-					playerItems = string.Join ("|", newString2);
+					playerItems = string.Join ("|", newStringTemp2.ToArray ());
 				}
 			}
 		}

@@ -79,7 +79,7 @@ public class Projectile : MonoBehaviour {
         // exactly.
         if (this.gameObject.name == "FireballProjectile(Clone)")
         {
-            GameObject boom = Instantiate(explosion, new Vector3(transform.position.x, transform.position.y, transform.position.z), transform.rotation) as GameObject;
+            Instantiate(explosion, transform.position, transform.rotation);
         }
 
         // Check if we are hitting the player, or the enemy

@@ -34,7 +34,7 @@ public class QuestHandler : MonoBehaviour
         // Quests are stored as records joined by '|', each with ';'-separated fields as made by
         // QuestGenerator.
         quests = p.questData.Split('|');
-        questData = quests[questID].ToString().Split(';');
+        questData = quests[questID].Split(';');
 
 
         // Drop item if it is a retrieve quest
@@ -65,8 +65,7 @@ public class QuestHandler : MonoBehaviour
         temp.RemoveAt(questID);
         temp.Insert(questID, String.Join(";", questData));
 
-        String[] s = temp.ToArray();
-        p.questData = String.Join("|", s);
+        p.questData = String.Join("|", temp.ToArray());
         
     }
 

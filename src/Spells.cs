@@ -139,7 +139,7 @@ public class Spells : MonoBehaviour
         // lower it.
         if (p.playerCurrentMP >= SpellCosts[0] && target.tag == "ENEMY")
         {
-            GameObject boom = Instantiate(spellEffects[0], target.position, Quaternion.identity) as GameObject;
+            Instantiate(spellEffects[0], target.position, Quaternion.identity);
             nh = target.GetComponent<NPCHandler>();
 
             // Cost falls by 1 per magic point and 2 per ability level: base 30, magic 5, level 4
@@ -168,7 +168,7 @@ public class Spells : MonoBehaviour
 		
 		if(p.playerCurrentMP >= SpellCosts[4] && target.tag == "ENEMY")
 		{
-			GameObject boom = Instantiate(spellEffects[4] , target.position, Quaternion.identity) as GameObject;
+			Instantiate(spellEffects[4] , target.position, Quaternion.identity);
 			nh = target.GetComponent<NPCHandler>();
 
             totalDmg = (SpellDmgs[4] + (p.magicStat * 1) + (p.attackMagicSkill * 2) + (p.GetAbilityLevel(SelectedSpell) * 2));
@@ -192,7 +192,7 @@ public class Spells : MonoBehaviour
 		// none.
 		if(p.playerCurrentMP >= SpellCosts[8])
 		{
-			GameObject boom = Instantiate(spellEffects[8] , player.transform.position, Quaternion.identity) as GameObject;
+			Instantiate(spellEffects[8] , player.transform.position, Quaternion.identity);
 			GameObject[] gos = GameObject.FindGameObjectsWithTag ("ENEMY"); // Find all game objects with tag enemy and store in temp
 			foreach (GameObject go in gos) 
 			{
@@ -229,7 +229,7 @@ public class Spells : MonoBehaviour
 
         if (p.playerCurrentMP >= SpellCosts[12])
         {
-            GameObject boom = Instantiate(spellEffects[12], player.transform.position, Quaternion.identity) as GameObject;
+            Instantiate(spellEffects[12], player.transform.position, Quaternion.identity);
             GameObject[] gos = GameObject.FindGameObjectsWithTag("ENEMY"); // Find all game objects with tag enemy and store in temp
             foreach (GameObject go in gos)
             {
@@ -262,7 +262,7 @@ public class Spells : MonoBehaviour
 
         if (p.playerCurrentMP >= SpellCosts[1] && target.tag == "ENEMY")
         {
-            GameObject boom = Instantiate(spellEffects[1], target.position, Quaternion.identity) as GameObject;
+            Instantiate(spellEffects[1], target.position, Quaternion.identity);
             nh = target.GetComponent<NPCHandler>();
 
             totalDmg = (SpellDmgs[1] + (p.magicStat * 1) + (p.attackMagicSkill * 2) + (p.GetAbilityLevel(SelectedSpell) * 2));
@@ -282,7 +282,7 @@ public class Spells : MonoBehaviour
     {
         if (p.playerCurrentMP >= SpellCosts[5] && target.tag == "ENEMY")
         {
-            GameObject boom = Instantiate(spellEffects[5], target.position, Quaternion.identity) as GameObject;
+            Instantiate(spellEffects[5], target.position, Quaternion.identity);
             nh = target.GetComponent<NPCHandler>();
 
             totalDmg = (SpellDmgs[5] + (p.magicStat * 1) + (p.attackMagicSkill * 2) + (p.GetAbilityLevel(SelectedSpell) * 2));
@@ -301,7 +301,7 @@ public class Spells : MonoBehaviour
 
         if (p.playerCurrentMP >= SpellCosts[9])
         {
-            GameObject boom = Instantiate(spellEffects[9], player.transform.position, Quaternion.identity) as GameObject;
+            Instantiate(spellEffects[9], player.transform.position, Quaternion.identity);
             GameObject[] gos = GameObject.FindGameObjectsWithTag("ENEMY"); // Find all game objects with tag enemy and store in temp
             foreach (GameObject go in gos)
             {
@@ -334,7 +334,7 @@ public class Spells : MonoBehaviour
 
         if (p.playerCurrentMP >= SpellCosts[13])
         {
-            GameObject boom = Instantiate(spellEffects[13], player.transform.position, Quaternion.identity) as GameObject;
+            Instantiate(spellEffects[13], player.transform.position, Quaternion.identity);
             GameObject[] gos = GameObject.FindGameObjectsWithTag("ENEMY"); // Find all game objects with tag enemy and store in temp
             foreach (GameObject go in gos)
             {
@@ -364,7 +364,7 @@ public class Spells : MonoBehaviour
     {
         if (p.playerCurrentMP >= SpellCosts[2] && target.tag == "ENEMY")
         {
-            GameObject boom = Instantiate(spellEffects[2], target.position, Quaternion.identity) as GameObject;
+            Instantiate(spellEffects[2], target.position, Quaternion.identity);
             nh = target.GetComponent<NPCHandler>();
 
             totalDmg = (SpellDmgs[2] + (p.magicStat * 1) + (p.attackMagicSkill * 2) + (p.GetAbilityLevel(SelectedSpell) * 2));
@@ -383,7 +383,7 @@ public class Spells : MonoBehaviour
 
         if (p.playerCurrentMP >= SpellCosts[6] && target.tag == "ENEMY")
         {
-            GameObject boom = Instantiate(spellEffects[6], target.position, Quaternion.identity) as GameObject;
+            Instantiate(spellEffects[6], target.position, Quaternion.identity);
             nh = target.GetComponent<NPCHandler>();
 
             totalDmg = (SpellDmgs[6] + (p.magicStat * 1) + (p.attackMagicSkill * 2) + (p.GetAbilityLevel(SelectedSpell) * 2));
@@ -401,7 +401,7 @@ public class Spells : MonoBehaviour
     {
         if (p.playerCurrentMP >= SpellCosts[10] && target.tag == "ENEMY")
         {
-            GameObject boom = Instantiate(spellEffects[10], target.position, Quaternion.identity) as GameObject;
+            Instantiate(spellEffects[10], target.position, Quaternion.identity);
             nh = target.GetComponent<NPCHandler>();
 
             totalDmg = (SpellDmgs[10] + (p.magicStat * 1) + (p.attackMagicSkill * 2) + (p.GetAbilityLevel(SelectedSpell) * 2));
@@ -422,7 +422,7 @@ public class Spells : MonoBehaviour
 
         if (p.playerCurrentMP >= SpellCosts[14])
         {
-            GameObject boom = Instantiate(spellEffects[14], player.transform.position, Quaternion.identity) as GameObject;
+            Instantiate(spellEffects[14], player.transform.position, Quaternion.identity);
             GameObject[] gos = GameObject.FindGameObjectsWithTag("ENEMY"); // Find all game objects with tag enemy and store in temp
             foreach (GameObject go in gos)
             {
@@ -454,7 +454,7 @@ public class Spells : MonoBehaviour
 
         if (p.playerCurrentMP >= SpellCosts[3] && target.tag == "ENEMY")
         {
-            GameObject boom = Instantiate(spellEffects[3], target.position, Quaternion.identity) as GameObject;
+            Instantiate(spellEffects[3], target.position, Quaternion.identity);
             nh = target.GetComponent<NPCHandler>();
 
             totalDmg = (SpellDmgs[3] + (p.magicStat * 1) + (p.attackMagicSkill * 2) + (p.GetAbilityLevel(SelectedSpell) * 2));
@@ -475,7 +475,7 @@ public class Spells : MonoBehaviour
 
         if (p.playerCurrentMP >= SpellCosts[7] && target.tag == "ENEMY")
         {
-            GameObject boom = Instantiate(spellEffects[7], target.position, Quaternion.identity) as GameObject;
+            Instantiate(spellEffects[7], target.position, Quaternion.identity);
             nh = target.GetComponent<NPCHandler>();
 
             totalDmg = (SpellDmgs[7] + (p.magicStat * 1) + (p.attackMagicSkill * 2) + (p.GetAbilityLevel(SelectedSpell) * 2));
@@ -496,7 +496,7 @@ public class Spells : MonoBehaviour
 
         if (p.playerCurrentMP >= SpellCosts[11])
         {
-            GameObject boom = Instantiate(spellEffects[11], player.transform.position, Quaternion.identity) as GameObject;
+            Instantiate(spellEffects[11], player.transform.position, Quaternion.identity);
             GameObject[] gos = GameObject.FindGameObjectsWithTag("ENEMY"); // Find all game objects with tag enemy and store in temp
             foreach (GameObject go in gos)
             {
@@ -527,7 +527,7 @@ public class Spells : MonoBehaviour
     {
         if (p.playerCurrentMP >= SpellCosts[15])
         {
-            GameObject boom = Instantiate(spellEffects[15], player.transform.position, Quaternion.identity) as GameObject;
+            Instantiate(spellEffects[15], player.transform.position, Quaternion.identity);
             GameObject[] gos = GameObject.FindGameObjectsWithTag("ENEMY"); // Find all game objects with tag enemy and store in temp
             foreach (GameObject go in gos)
             {
