@@ -50,9 +50,9 @@ public partial class NPCHandler : MonoBehaviour {
 			// 7 button style index.
 			string[] stringArray2 = player.playerItems.Split('|');
 			
-			InvPage = GUI.Toolbar(new Rect(ButtonWidth * 4 + 60, 100, 800 - ButtonWidth * 4 - 100, 50), InvPage, InvOps);
+			InvPage = GUI.Toolbar(new Rect(ButtonWidth * InvCols + 60, 100, 800 - ButtonWidth * InvCols - 100, 50), InvPage, InvOps);
 			
-			GUI.Box(new Rect(ButtonWidth * 4 + 60, 150, 800 - ButtonWidth * 4 - 100, 305), string.Empty);
+			GUI.Box(new Rect(ButtonWidth * InvCols + 60, 150, 800 - ButtonWidth * InvCols - 100, 305), string.Empty);
 			
 			if (InvPage == 0)
 			{
@@ -194,16 +194,16 @@ public partial class NPCHandler : MonoBehaviour {
 				}
 				if(BuyitemName != string.Empty)
 				{
-					GUI.Label(new Rect(ButtonWidth * 4 + 75, 160, 800, 20), BuyitemName, "PlainText");
-					GUI.Label(new Rect(ButtonWidth * 4 + 75, 200, 800, 20), BuyitemType, "LightText");
-					GUI.Label(new Rect(ButtonWidth * 4 + 75, 240, 800, 20), "Value: " + BuyitemValue, "LightText");
-					GUI.Label(new Rect(ButtonWidth * 4 + 75, 260, 800, 50), BuyitemStats, "LightText");
+					GUI.Label(new Rect(ButtonWidth * InvCols + 75, 160, 800, 20), BuyitemName, "PlainText");
+					GUI.Label(new Rect(ButtonWidth * InvCols + 75, 200, 800, 20), BuyitemType, "LightText");
+					GUI.Label(new Rect(ButtonWidth * InvCols + 75, 240, 800, 20), "Value: " + BuyitemValue, "LightText");
+					GUI.Label(new Rect(ButtonWidth * InvCols + 75, 260, 800, 50), BuyitemStats, "LightText");
 					
 					// Affordability is checked on every draw, so the Buy button turns into "Cannot
 					// Afford!" as soon as the gold falls below the price.
 					if(player.totalGold >= BuyitemValue)
 					{
-						if(GUI.Button(new Rect(ButtonWidth * 4 + 210, 410, (800 - ButtonWidth * 4 - 100) / 2, 50), "Buy"))
+						if(GUI.Button(new Rect(ButtonWidth * InvCols + 210, 410, (800 - ButtonWidth * InvCols - 100) / 2, 50), "Buy"))
 						{
 							// Only the two potion names increase a counter. The gold is deducted
 							// for any item bought.
@@ -218,7 +218,7 @@ public partial class NPCHandler : MonoBehaviour {
 							AudioSource.PlayClipAtPoint(storeSfx[1], GameObject.Find("Camera").transform.position);
 						}
 					} else {
-						GUI.Label(new Rect(ButtonWidth * 4 + 200, 410, (800 - ButtonWidth * 4 - 100) / 2, 50), "Cannot Afford!", "PlainText");
+						GUI.Label(new Rect(ButtonWidth * InvCols + 200, 410, (800 - ButtonWidth * InvCols - 100) / 2, 50), "Cannot Afford!", "PlainText");
 					}
 				}
 			}
@@ -231,12 +231,12 @@ public partial class NPCHandler : MonoBehaviour {
 				// below. The panel stays hidden until a tile is chosen.
 				if(itemName != string.Empty)
 				{
-					GUI.Label(new Rect(ButtonWidth * 4 + 75, 160, 800, 20), itemName, "PlainText");
-					GUI.Label(new Rect(ButtonWidth * 4 + 75, 200, 800, 20), itemType, "LightText");
-					GUI.Label(new Rect(ButtonWidth * 4 + 75, 240, 800, 20), "Value: " + itemValue, "LightText");
-					GUI.Label(new Rect(ButtonWidth * 4 + 75, 260, 800, 20), itemStats, "LightText");
+					GUI.Label(new Rect(ButtonWidth * InvCols + 75, 160, 800, 20), itemName, "PlainText");
+					GUI.Label(new Rect(ButtonWidth * InvCols + 75, 200, 800, 20), itemType, "LightText");
+					GUI.Label(new Rect(ButtonWidth * InvCols + 75, 240, 800, 20), "Value: " + itemValue, "LightText");
+					GUI.Label(new Rect(ButtonWidth * InvCols + 75, 260, 800, 20), itemStats, "LightText");
 					
-					if(GUI.Button(new Rect(ButtonWidth * 4 + 60, 400, (800 - ButtonWidth * 4 - 100) / 2, 64), "Sell"))
+					if(GUI.Button(new Rect(ButtonWidth * InvCols + 60, 400, (800 - ButtonWidth * InvCols - 100) / 2, 64), "Sell"))
 					{
 						// stringArray2 was split from playerItems at the top of this pass, before
 						// any change made in this frame, so slotID indexes that snapshot.

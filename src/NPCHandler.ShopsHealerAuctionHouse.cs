@@ -110,8 +110,8 @@ public partial class NPCHandler : MonoBehaviour
     /// </summary>
     void DamianShop()
     {
-        InvPage = GUI.Toolbar(new Rect(ButtonWidth * 4 + 60, 100, 800 - ButtonWidth * 4 - 100, 50), InvPage, InvOps);
-        GUI.Box(new Rect(ButtonWidth * 4 + 60, 150, 800 - ButtonWidth * 4 - 100, 305), string.Empty);
+        InvPage = GUI.Toolbar(new Rect(ButtonWidth * InvCols + 60, 100, 800 - ButtonWidth * InvCols - 100, 50), InvPage, InvOps);
+        GUI.Box(new Rect(ButtonWidth * InvCols + 60, 150, 800 - ButtonWidth * InvCols - 100, 305), string.Empty);
         string[] inventoryItems = player.playerItems.Split('|');
         string[] shopItems = damianItems.Split('|');
         string list = InvPage == 0 ? damianItems : player.playerItems;
@@ -166,18 +166,18 @@ public partial class NPCHandler : MonoBehaviour
         // record that is still at slotID in this stock.
         if (InvPage == 0 && BuyitemName != string.Empty && slotID < shopItems.Length && shopItems[slotID] == itemData)
         {
-            GUI.Label(new Rect(ButtonWidth * 4 + 75, 160, 800, 20), BuyitemName, "PlainText");
-            GUI.Label(new Rect(ButtonWidth * 4 + 75, 190, 800, 20), BuyitemType, "LightText");
-            GUI.Label(new Rect(ButtonWidth * 4 + 75, 220, 800, 20), "Value: " + BuyitemValue, "LightText");
-            GUI.Label(new Rect(ButtonWidth * 4 + 75, 240, 800, 50), BuyitemStats, "LightText");
+            GUI.Label(new Rect(ButtonWidth * InvCols + 75, 160, 800, 20), BuyitemName, "PlainText");
+            GUI.Label(new Rect(ButtonWidth * InvCols + 75, 190, 800, 20), BuyitemType, "LightText");
+            GUI.Label(new Rect(ButtonWidth * InvCols + 75, 220, 800, 20), "Value: " + BuyitemValue, "LightText");
+            GUI.Label(new Rect(ButtonWidth * InvCols + 75, 240, 800, 50), BuyitemStats, "LightText");
             if (playerItemName != string.Empty)
             {
-                GUI.Label(new Rect(ButtonWidth * 4 + 75, 285, 800, 20), playerItemName, "InvItemLabel");
-                GUI.Label(new Rect(ButtonWidth * 4 + 75, 315, 800, 20), BuyitemType + " (Currently Equipped)", "LightText");
-                GUI.Label(new Rect(ButtonWidth * 4 + 75, 345, 800, 20), "Value: " + playerItemValue.ToString("n0"), "LightText");
-                GUI.Label(new Rect(ButtonWidth * 4 + 75, 365, 800, 50), playerItemStats, "LightText");
+                GUI.Label(new Rect(ButtonWidth * InvCols + 75, 285, 800, 20), playerItemName, "InvItemLabel");
+                GUI.Label(new Rect(ButtonWidth * InvCols + 75, 315, 800, 20), BuyitemType + " (Currently Equipped)", "LightText");
+                GUI.Label(new Rect(ButtonWidth * InvCols + 75, 345, 800, 20), "Value: " + playerItemValue.ToString("n0"), "LightText");
+                GUI.Label(new Rect(ButtonWidth * InvCols + 75, 365, 800, 50), playerItemStats, "LightText");
             }
-            if (GUI.Button(new Rect(ButtonWidth * 4 + 60, 400, (800 - ButtonWidth * 4 - 100) / 2, 64), "Buy"))
+            if (GUI.Button(new Rect(ButtonWidth * InvCols + 60, 400, (800 - ButtonWidth * InvCols - 100) / 2, 64), "Buy"))
             {
                 if (player.totalGold < BuyitemValue)
                 {
@@ -202,11 +202,11 @@ public partial class NPCHandler : MonoBehaviour
         }
         if (InvPage == 1 && itemName != string.Empty)
         {
-            GUI.Label(new Rect(ButtonWidth * 4 + 75, 160, 800, 20), itemName, "PlainText");
-            GUI.Label(new Rect(ButtonWidth * 4 + 75, 200, 800, 20), itemType, "LightText");
-            GUI.Label(new Rect(ButtonWidth * 4 + 75, 240, 800, 20), "Value: " + itemValue, "LightText");
-            GUI.Label(new Rect(ButtonWidth * 4 + 75, 260, 800, 20), itemStats, "LightText");
-            if (GUI.Button(new Rect(ButtonWidth * 4 + 60, 400, (800 - ButtonWidth * 4 - 100) / 2, 64), "Sell"))
+            GUI.Label(new Rect(ButtonWidth * InvCols + 75, 160, 800, 20), itemName, "PlainText");
+            GUI.Label(new Rect(ButtonWidth * InvCols + 75, 200, 800, 20), itemType, "LightText");
+            GUI.Label(new Rect(ButtonWidth * InvCols + 75, 240, 800, 20), "Value: " + itemValue, "LightText");
+            GUI.Label(new Rect(ButtonWidth * InvCols + 75, 260, 800, 20), itemStats, "LightText");
+            if (GUI.Button(new Rect(ButtonWidth * InvCols + 60, 400, (800 - ButtonWidth * InvCols - 100) / 2, 64), "Sell"))
             {
                 string[] soldItem = inventoryItems[slotID].Split(',');
                 player.AddGold(itemValue);

@@ -57,24 +57,24 @@ public partial class NPCHandler : MonoBehaviour {
                     {
                         // With Width 100 this puts the details column at x=475, inside the box
                         // drawn at x=460.
-                        GUI.Label(new Rect((Width * 4) + 75, 160, 800, 20), itemName, "InvItemLabel");
-                        GUI.Label(new Rect((Width * 4) + 75, 190, 250, 20), itemType, "LightText");
-                        GUI.Label(new Rect((Width * 4) + 75, 220, 250, 20), "Value: " + itemValue.ToString(), "LightText");
-                        GUI.Label(new Rect((Width * 4) + 75, 240, 250, 50), itemStats, "LightText");
+                        GUI.Label(new Rect((Width * InvCols) + 75, 160, 800, 20), itemName, "InvItemLabel");
+                        GUI.Label(new Rect((Width * InvCols) + 75, 190, 250, 20), itemType, "LightText");
+                        GUI.Label(new Rect((Width * InvCols) + 75, 220, 250, 20), "Value: " + itemValue.ToString(), "LightText");
+                        GUI.Label(new Rect((Width * InvCols) + 75, 240, 250, 50), itemStats, "LightText");
 
                         // The equipped item is shown only when its slot for this item type is not
                         // empty. The click handler resets playerItemName before each selection.
                         if (playerItemName != string.Empty)
                         {
-                            GUI.Label(new Rect((Width * 4) + 75, 285, 250, 20), playerItemName, "InvItemLabel");
-                            GUI.Label(new Rect((Width * 4) + 75, 315, 250, 20), itemType + " (Currently Equipped)", "LightText");
-                            GUI.Label(new Rect((Width * 4) + 75, 345, 250, 20), "Value: " + playerItemValue.ToString("n0"), "LightText");
-                            GUI.Label(new Rect((Width * 4) + 75, 365, 250, 50), playerItemStats, "LightText");
+                            GUI.Label(new Rect((Width * InvCols) + 75, 285, 250, 20), playerItemName, "InvItemLabel");
+                            GUI.Label(new Rect((Width * InvCols) + 75, 315, 250, 20), itemType + " (Currently Equipped)", "LightText");
+                            GUI.Label(new Rect((Width * InvCols) + 75, 345, 250, 20), "Value: " + playerItemValue.ToString("n0"), "LightText");
+                            GUI.Label(new Rect((Width * InvCols) + 75, 365, 250, 50), playerItemStats, "LightText");
                         }
                         
-                        // Width is (800 - ButtonWidth*4 - 100) / 2 in integer math. For example,
+                        // Width is (800 - ButtonWidth*InvCols - 100) / 2 in integer math. For example,
                         // ButtonWidth 100 gives (800 - 400 - 100) / 2 = 150.
-                        if (GUI.Button(new Rect((Width * 4) + 60, 410, (800 - (ButtonWidth * 4) - 100) / 2, 50), "Retrieve"))
+                        if (GUI.Button(new Rect((Width * InvCols) + 60, 410, (800 - (ButtonWidth * InvCols) - 100) / 2, 50), "Retrieve"))
                         {
                             // slotID is a grid index. It equals the index into the split storage
                             // string because slots are filled in row-major order starting at 0.
@@ -362,20 +362,20 @@ public partial class NPCHandler : MonoBehaviour {
 
                     if (itemName != string.Empty)
                     {
-                        GUI.Label(new Rect((Width * 4) + 75, 160, 800, 20), itemName, "InvItemLabel");
-                        GUI.Label(new Rect((Width * 4) + 75, 190, 250, 20), itemType, "LightText");
-                        GUI.Label(new Rect((Width * 4) + 75, 220, 250, 20), "Value: " + itemValue.ToString(), "LightText");
-                        GUI.Label(new Rect((Width * 4) + 75, 240, 250, 50), itemStats, "LightText");
+                        GUI.Label(new Rect((Width * InvCols) + 75, 160, 800, 20), itemName, "InvItemLabel");
+                        GUI.Label(new Rect((Width * InvCols) + 75, 190, 250, 20), itemType, "LightText");
+                        GUI.Label(new Rect((Width * InvCols) + 75, 220, 250, 20), "Value: " + itemValue.ToString(), "LightText");
+                        GUI.Label(new Rect((Width * InvCols) + 75, 240, 250, 50), itemStats, "LightText");
 
                         if (playerItemName != string.Empty)
                         {
-                            GUI.Label(new Rect((Width * 4) + 75, 285, 250, 20), playerItemName, "InvItemLabel");
-                            GUI.Label(new Rect((Width * 4) + 75, 315, 250, 20), itemType + " (Currently Equipped)", "LightText");
-                            GUI.Label(new Rect((Width * 4) + 75, 345, 250, 20), "Value: " + playerItemValue.ToString("n0"), "LightText");
-                            GUI.Label(new Rect((Width * 4) + 75, 365, 250, 50), playerItemStats, "LightText");
+                            GUI.Label(new Rect((Width * InvCols) + 75, 285, 250, 20), playerItemName, "InvItemLabel");
+                            GUI.Label(new Rect((Width * InvCols) + 75, 315, 250, 20), itemType + " (Currently Equipped)", "LightText");
+                            GUI.Label(new Rect((Width * InvCols) + 75, 345, 250, 20), "Value: " + playerItemValue.ToString("n0"), "LightText");
+                            GUI.Label(new Rect((Width * InvCols) + 75, 365, 250, 50), playerItemStats, "LightText");
                         }
 
-                        if (GUI.Button(new Rect((Width * 4) + 60, 410, (800 - (ButtonWidth * 4) - 100) / 2, 50), "Retrieve"))
+                        if (GUI.Button(new Rect((Width * InvCols) + 60, 410, (800 - (ButtonWidth * InvCols) - 100) / 2, 50), "Retrieve"))
                         {
                             player.Retrieve(slotID, StorageSelected);
                             AudioSource.PlayClipAtPoint(storeSfx[0], GameObject.Find("Camera").transform.position);
@@ -652,20 +652,20 @@ public partial class NPCHandler : MonoBehaviour {
 
                     if (itemName != string.Empty)
                     {
-                        GUI.Label(new Rect((Width * 4) + 75, 160, 800, 20), itemName, "InvItemLabel");
-                        GUI.Label(new Rect((Width * 4) + 75, 190, 250, 20), itemType, "LightText");
-                        GUI.Label(new Rect((Width * 4) + 75, 220, 250, 20), "Value: " + itemValue.ToString(), "LightText");
-                        GUI.Label(new Rect((Width * 4) + 75, 240, 250, 50), itemStats, "LightText");
+                        GUI.Label(new Rect((Width * InvCols) + 75, 160, 800, 20), itemName, "InvItemLabel");
+                        GUI.Label(new Rect((Width * InvCols) + 75, 190, 250, 20), itemType, "LightText");
+                        GUI.Label(new Rect((Width * InvCols) + 75, 220, 250, 20), "Value: " + itemValue.ToString(), "LightText");
+                        GUI.Label(new Rect((Width * InvCols) + 75, 240, 250, 50), itemStats, "LightText");
 
                         if (playerItemName != string.Empty)
                         {
-                            GUI.Label(new Rect((Width * 4) + 75, 285, 250, 20), playerItemName, "InvItemLabel");
-                            GUI.Label(new Rect((Width * 4) + 75, 315, 250, 20), itemType + " (Currently Equipped)", "LightText");
-                            GUI.Label(new Rect((Width * 4) + 75, 345, 250, 20), "Value: " + playerItemValue.ToString("n0"), "LightText");
-                            GUI.Label(new Rect((Width * 4) + 75, 365, 250, 50), playerItemStats, "LightText");
+                            GUI.Label(new Rect((Width * InvCols) + 75, 285, 250, 20), playerItemName, "InvItemLabel");
+                            GUI.Label(new Rect((Width * InvCols) + 75, 315, 250, 20), itemType + " (Currently Equipped)", "LightText");
+                            GUI.Label(new Rect((Width * InvCols) + 75, 345, 250, 20), "Value: " + playerItemValue.ToString("n0"), "LightText");
+                            GUI.Label(new Rect((Width * InvCols) + 75, 365, 250, 50), playerItemStats, "LightText");
                         }
 
-                        if (GUI.Button(new Rect((Width * 4) + 60, 410, (800 - (ButtonWidth * 4) - 100) / 2, 50), "Retrieve"))
+                        if (GUI.Button(new Rect((Width * InvCols) + 60, 410, (800 - (ButtonWidth * InvCols) - 100) / 2, 50), "Retrieve"))
                         {
                             player.Retrieve(slotID, StorageSelected);
                             AudioSource.PlayClipAtPoint(storeSfx[0], GameObject.Find("Camera").transform.position);
@@ -934,14 +934,14 @@ public partial class NPCHandler : MonoBehaviour {
             {
                 // This page places the details by ButtonWidth instead of the local Width of 100
                 // used on the chest pages. Both give x=475 when ButtonWidth is 100.
-                GUI.Label(new Rect((ButtonWidth * 4) + 75, 160, 800, 20), itemName, "InvItemLabel");
-                GUI.Label(new Rect((ButtonWidth * 4) + 75, 190, 250, 20), itemType, "LightText");
-                GUI.Label(new Rect((ButtonWidth * 4) + 75, 220, 250, 20), "Value: " + itemValue.ToString(), "LightText");
-                GUI.Label(new Rect((ButtonWidth * 4) + 75, 240, 250, 50), itemStats, "LightText");
+                GUI.Label(new Rect((ButtonWidth * InvCols) + 75, 160, 800, 20), itemName, "InvItemLabel");
+                GUI.Label(new Rect((ButtonWidth * InvCols) + 75, 190, 250, 20), itemType, "LightText");
+                GUI.Label(new Rect((ButtonWidth * InvCols) + 75, 220, 250, 20), "Value: " + itemValue.ToString(), "LightText");
+                GUI.Label(new Rect((ButtonWidth * InvCols) + 75, 240, 250, 50), itemStats, "LightText");
 
                 // Store is the action on this page. It moves the selected slot into the chest
                 // chosen by StorageSelected.
-                if (GUI.Button(new Rect((ButtonWidth * 4) + 60, 410, (800 - (ButtonWidth * 4) - 100) / 2, 50), "Store"))
+                if (GUI.Button(new Rect((ButtonWidth * InvCols) + 60, 410, (800 - (ButtonWidth * InvCols) - 100) / 2, 50), "Store"))
                 {
                     AudioSource.PlayClipAtPoint(storeSfx[0], GameObject.Find("Camera").transform.position);
                     // Here the selection is cleared before the call, while the chest pages clear

@@ -57,8 +57,8 @@ public partial class NPCHandler : MonoBehaviour
 		string[] equippedItems = player.playerEquipped.Split('|');
 		// The toolbar and box fill the space to the right of the four-button-wide grid. With a
 		// ButtonWidth of 80 the x is 380 and the width is 380.
-		InvPage = GUI.Toolbar(new Rect(ButtonWidth * 4 + 60, 100f, 800 - ButtonWidth * 4 - 100, 50f), InvPage, InvOps);
-		GUI.Box(new Rect(ButtonWidth * 4 + 60, 150f, 800 - ButtonWidth * 4 - 100, 305f), string.Empty);
+		InvPage = GUI.Toolbar(new Rect(ButtonWidth * InvCols + 60, 100f, 800 - ButtonWidth * InvCols - 100, 50f), InvPage, InvOps);
+		GUI.Box(new Rect(ButtonWidth * InvCols + 60, 150f, 800 - ButtonWidth * InvCols - 100, 305f), string.Empty);
 		if (InvPage == 0)
 		{
 			// This holds the type of the shop item clicked this frame. It indexes equippedItems,
@@ -286,19 +286,19 @@ public partial class NPCHandler : MonoBehaviour
 			// The details panel stays visible across frames until a purchase clears BuyitemName.
 			if (BuyitemName != string.Empty)
 			{
-				GUI.Label(new Rect(ButtonWidth * 4 + 75, 160f, 800f, 20f), BuyitemName, "PlainText");
-				GUI.Label(new Rect(ButtonWidth * 4 + 75, 190f, 800f, 20f), BuyitemType, "LightText");
-				GUI.Label(new Rect(ButtonWidth * 4 + 75, 220f, 800f, 20f), "Value: " + BuyitemValue, "LightText");
-				GUI.Label(new Rect(ButtonWidth * 4 + 75, 240f, 800f, 50f), BuyitemStats, "LightText");
+				GUI.Label(new Rect(ButtonWidth * InvCols + 75, 160f, 800f, 20f), BuyitemName, "PlainText");
+				GUI.Label(new Rect(ButtonWidth * InvCols + 75, 190f, 800f, 20f), BuyitemType, "LightText");
+				GUI.Label(new Rect(ButtonWidth * InvCols + 75, 220f, 800f, 20f), "Value: " + BuyitemValue, "LightText");
+				GUI.Label(new Rect(ButtonWidth * InvCols + 75, 240f, 800f, 50f), BuyitemStats, "LightText");
 				if (playerItemName != string.Empty)
 				{
-					GUI.Label(new Rect(ButtonWidth * 4 + 75, 285f, 800f, 20f), playerItemName, "InvItemLabel");
-					GUI.Label(new Rect(ButtonWidth * 4 + 75, 315f, 800f, 20f), BuyitemType + " (Currently Equipped)", "LightText");
-					GUI.Label(new Rect(ButtonWidth * 4 + 75, 345f, 800f, 20f), "Value: " + playerItemValue.ToString("n0"), "LightText");
-					GUI.Label(new Rect(ButtonWidth * 4 + 75, 365f, 800f, 50f), playerItemStats, "LightText");
+					GUI.Label(new Rect(ButtonWidth * InvCols + 75, 285f, 800f, 20f), playerItemName, "InvItemLabel");
+					GUI.Label(new Rect(ButtonWidth * InvCols + 75, 315f, 800f, 20f), BuyitemType + " (Currently Equipped)", "LightText");
+					GUI.Label(new Rect(ButtonWidth * InvCols + 75, 345f, 800f, 20f), "Value: " + playerItemValue.ToString("n0"), "LightText");
+					GUI.Label(new Rect(ButtonWidth * InvCols + 75, 365f, 800f, 50f), playerItemStats, "LightText");
 				}
 				// The Buy button is half the width of the side panel.
-				if (GUI.Button(new Rect(ButtonWidth * 4 + 60, 400f, (800 - ButtonWidth * 4 - 100) / 2, 64f), "Buy"))
+				if (GUI.Button(new Rect(ButtonWidth * InvCols + 60, 400f, (800 - ButtonWidth * InvCols - 100) / 2, 64f), "Buy"))
 				{
 					if (player.totalGold >= BuyitemValue)
 					{
@@ -338,11 +338,11 @@ public partial class NPCHandler : MonoBehaviour
 			// click this frame appears on the next frame.
 			if (itemName != string.Empty)
 			{
-				GUI.Label(new Rect(ButtonWidth * 4 + 75, 160f, 800f, 20f), itemName, "PlainText");
-				GUI.Label(new Rect(ButtonWidth * 4 + 75, 200f, 800f, 20f), itemType, "LightText");
-				GUI.Label(new Rect(ButtonWidth * 4 + 75, 240f, 800f, 20f), "Value: " + itemValue, "LightText");
-				GUI.Label(new Rect(ButtonWidth * 4 + 75, 260f, 800f, 20f), itemStats, "LightText");
-				if (GUI.Button(new Rect(ButtonWidth * 4 + 60, 400f, (800 - ButtonWidth * 4 - 100) / 2, 64f), "Sell"))
+				GUI.Label(new Rect(ButtonWidth * InvCols + 75, 160f, 800f, 20f), itemName, "PlainText");
+				GUI.Label(new Rect(ButtonWidth * InvCols + 75, 200f, 800f, 20f), itemType, "LightText");
+				GUI.Label(new Rect(ButtonWidth * InvCols + 75, 240f, 800f, 20f), "Value: " + itemValue, "LightText");
+				GUI.Label(new Rect(ButtonWidth * InvCols + 75, 260f, 800f, 20f), itemStats, "LightText");
+				if (GUI.Button(new Rect(ButtonWidth * InvCols + 60, 400f, (800 - ButtonWidth * InvCols - 100) / 2, 64f), "Sell"))
 				{
 					// slotID comes from the sell grid. It indexes this frame's split of
 					// playerItems.
