@@ -48,7 +48,7 @@ public partial class NPCHandler : MonoBehaviour {
 			// Items are separated by '|' and fields by ','. The fields are 0 name, 1 icon index, 2
 			// type code, 3 value, 4 stackable flag "1", 5 quantity, 6 stats as "id:value;..." and
 			// 7 button style index.
-			string[] stringArray2 = player.playerItems.Split('|');
+			string[] inventoryItems = player.playerItems.Split('|');
 			
 			InvPage = GUI.Toolbar(new Rect(ButtonWidth * InvCols + 60, 100, 800 - ButtonWidth * InvCols - 100, 50), InvPage, InvOps);
 			
@@ -61,13 +61,13 @@ public partial class NPCHandler : MonoBehaviour {
 					for(int x = 0; x < InvCols; x++)
 					{
 						//Inventory
-						string[] stringArray = kristinItems.Split('|');
+						string[] shopItems = kristinItems.Split('|');
 						// Splitting an empty string still gives one empty element, so the empty
 						// check is what keeps an empty stock from drawing a bogus item.
-						if(slot < stringArray.Length && kristinItems != string.Empty)
+						if(slot < shopItems.Length && kristinItems != string.Empty)
 						{
-							string[] playerItem = stringArray[slot].Split(',');
-							if (GUI.Button(new Rect(50 + x * ButtonWidth, 100 + y * ButtonHeight, ButtonWidth, ButtonHeight), itemIcons[System.Convert.ToInt32(playerItem[1])], InvButtonz[System.Convert.ToInt32(playerItem[7])]))
+							string[] shopItem = shopItems[slot].Split(',');
+							if (GUI.Button(new Rect(50 + x * ButtonWidth, 100 + y * ButtonHeight, ButtonWidth, ButtonHeight), itemIcons[System.Convert.ToInt32(shopItem[1])], InvButtonz[System.Convert.ToInt32(shopItem[7])]))
 							{
 								AudioSource.PlayClipAtPoint(storeSfx[3], GameObject.Find("Camera").transform.position);
 								BuyitemStats = string.Empty;
@@ -76,26 +76,26 @@ public partial class NPCHandler : MonoBehaviour {
 								// slot counts from 0 in the same row-major order, so this equals
 								// the record index that was split above.
 								slotID = x + y * InvCols;
-								BuyitemName = playerItem[0];
-								BuyitemType = player.GetType(System.Convert.ToInt32(playerItem[2]));
+								BuyitemName = shopItem[0];
+								BuyitemType = player.GetType(System.Convert.ToInt32(shopItem[2]));
 								
 								// The listed value is divided by (barter * 0.05 + 1) and then
 								// never allowed above the listed value. For example, barter 10
 								// gives a factor of 1.5, so 300 becomes 200.
-								BuyitemValue = System.Convert.ToInt32(System.Convert.ToSingle(playerItem[3]) / (System.Convert.ToSingle(player.barterSkill) * 0.05f + 1f));
+								BuyitemValue = System.Convert.ToInt32(System.Convert.ToSingle(shopItem[3]) / (System.Convert.ToSingle(player.barterSkill) * 0.05f + 1f));
 								
-								if(BuyitemValue > System.Convert.ToInt32(playerItem[3]))
+								if(BuyitemValue > System.Convert.ToInt32(shopItem[3]))
 								{
-									BuyitemValue = System.Convert.ToInt32(playerItem[3]);
+									BuyitemValue = System.Convert.ToInt32(shopItem[3]);
 								}
 								
 								// This is log output only. The "Discount/Markup" it prints is
 								// always 1 because barter is multiplied by 0.
-								Debug.Log("Orginal Value: " + System.Convert.ToInt32(playerItem[3]) + " Barter Stat: " + player.barterSkill + " Discount/Markup: " + (player.barterSkill * 0 + 1f) + " Price after Discount/Markup: " + (System.Convert.ToInt32(playerItem[3]) * (player.barterSkill * 0 + 1f)));
+								Debug.Log("Orginal Value: " + System.Convert.ToInt32(shopItem[3]) + " Barter Stat: " + player.barterSkill + " Discount/Markup: " + (player.barterSkill * 0 + 1f) + " Price after Discount/Markup: " + (System.Convert.ToInt32(shopItem[3]) * (player.barterSkill * 0 + 1f)));
 								
-								itemData = stringArray[slotID];
-								itemCost = System.Convert.ToInt32(playerItem[3]);
-								string[] tempStats = playerItem[6].Split(';');
+								itemData = shopItems[slotID];
+								itemCost = System.Convert.ToInt32(shopItem[3]);
+								string[] tempStats = shopItem[6].Split(';');
 								foreach(string o in tempStats)
 								{
 									string[] stats = o.Split(':');
@@ -181,10 +181,10 @@ public partial class NPCHandler : MonoBehaviour {
 							}
 							
 							// Only stackable records (flag "1") show their quantity over the icon.
-							if (playerItem[4] == "1")
+							if (shopItem[4] == "1")
 							{
-								itemQuan = System.Convert.ToInt32(playerItem[5]);
-								GUI.Label(new Rect(50 + x * ButtonWidth, 100 + y * ButtonHeight, ButtonWidth, ButtonHeight), playerItem[5], QuanLabel);
+								itemQuan = System.Convert.ToInt32(shopItem[5]);
+								GUI.Label(new Rect(50 + x * ButtonWidth, 100 + y * ButtonHeight, ButtonWidth, ButtonHeight), shopItem[5], QuanLabel);
 							} 
 						} else {
 							GUI.Label(new Rect(50 + x * ButtonWidth, 100 + y * ButtonHeight, ButtonWidth, ButtonHeight), string.Empty, InvButton);
@@ -238,25 +238,25 @@ public partial class NPCHandler : MonoBehaviour {
 					
 					if(GUI.Button(new Rect(ButtonWidth * InvCols + 60, 400, (800 - ButtonWidth * InvCols - 100) / 2, 64), "Sell"))
 					{
-						// stringArray2 was split from playerItems at the top of this pass, before
+						// inventoryItems was split from playerItems at the top of this pass, before
 						// any change made in this frame, so slotID indexes that snapshot.
-						string[] stringArray = stringArray2[slotID].Split(',');
-						if (stringArray[4] == "1")
+						string[] soldItem = inventoryItems[slotID].Split(',');
+						if (soldItem[4] == "1")
 						{
 							// For a stack with more than one item, selling removes one from the
 							// count and writes the whole string back to playerItems. A single item
 							// or a non-stackable item is removed through RemoveItem.
-							if(System.Convert.ToInt32(stringArray[5]) == 1)
+							if(System.Convert.ToInt32(soldItem[5]) == 1)
 							{
 								player.RemoveItem(slotID);
 								player.AddGold(itemValue);
 							} else {
-								int x = System.Convert.ToInt32(stringArray[5]);
+								int x = System.Convert.ToInt32(soldItem[5]);
 								x--;
-								stringArray[5] = x.ToString();
+								soldItem[5] = x.ToString();
 								player.AddGold(itemValue);
-								stringArray2[slotID] = string.Join(",", stringArray);
-								player.playerItems = string.Join("|", stringArray2);
+								inventoryItems[slotID] = string.Join(",", soldItem);
+								player.playerItems = string.Join("|", inventoryItems);
 							}
 						} else {
 							player.AddGold(itemValue);
@@ -293,32 +293,32 @@ public partial class NPCHandler : MonoBehaviour {
 					for(int x = 0; x < InvCols; x++)
 					{
 						//Player Inventory
-						if(slot < stringArray2.Length && player.playerItems != string.Empty)
+						if(slot < inventoryItems.Length && player.playerItems != string.Empty)
 						{
-							string[] stringArray = stringArray2[slot].Split(',');
+							string[] playerItem = inventoryItems[slot].Split(',');
 							//Player Item
-							if (GUI.Button(new Rect(50 + x * ButtonWidth, 100 + y * ButtonHeight, ButtonWidth, ButtonHeight), itemIcons[System.Convert.ToInt32(stringArray[1])], InvButtonz[System.Convert.ToInt32(stringArray[7])]))
+							if (GUI.Button(new Rect(50 + x * ButtonWidth, 100 + y * ButtonHeight, ButtonWidth, ButtonHeight), itemIcons[System.Convert.ToInt32(playerItem[1])], InvButtonz[System.Convert.ToInt32(playerItem[7])]))
 							{
 								AudioSource.PlayClipAtPoint(storeSfx[3], GameObject.Find("Camera").transform.position);
 								itemStats = string.Empty;
 								slotID = x + y * InvCols;
-								itemName = stringArray[0];
-								itemType = player.GetType(System.Convert.ToInt32(stringArray[2]));
+								itemName = playerItem[0];
+								itemType = player.GetType(System.Convert.ToInt32(playerItem[2]));
 								
 								// The sell price is half the listed value times (barter * 0.05 +
 								// 1), and it is capped at the listed value. For a value of 300:
 								// barter 10 gives 150 * 1.5 = 225, barter 20 gives 300, and barter
 								// 30 would give 375 but is capped at 300.
-								itemValue = System.Convert.ToInt32((System.Convert.ToSingle(stringArray[3]) / 2f) * (System.Convert.ToSingle(player.barterSkill) * 0.05f + 1f));
+								itemValue = System.Convert.ToInt32((System.Convert.ToSingle(playerItem[3]) / 2f) * (System.Convert.ToSingle(player.barterSkill) * 0.05f + 1f));
 								
-								if(itemValue > System.Convert.ToInt32(stringArray[3])) //Don't allow the player to markup goods
+								if(itemValue > System.Convert.ToInt32(playerItem[3])) //Don't allow the player to markup goods
 								{
-									itemValue = System.Convert.ToInt32(stringArray[3]);
+									itemValue = System.Convert.ToInt32(playerItem[3]);
 								}
 								
-								Debug.Log("Orginal Value: " + System.Convert.ToInt32(stringArray[3]) + " Barter Stat: " + player.barterSkill + " Discount/Markup: " + (System.Convert.ToSingle(player.barterSkill) * 0.05f + 1f) + " Price after Discount/Markup: " + (System.Convert.ToInt32((System.Convert.ToSingle(stringArray[3]) / 2f) * (System.Convert.ToSingle(player.barterSkill) * 0.05f + 1f))));
+								Debug.Log("Orginal Value: " + System.Convert.ToInt32(playerItem[3]) + " Barter Stat: " + player.barterSkill + " Discount/Markup: " + (System.Convert.ToSingle(player.barterSkill) * 0.05f + 1f) + " Price after Discount/Markup: " + (System.Convert.ToInt32((System.Convert.ToSingle(playerItem[3]) / 2f) * (System.Convert.ToSingle(player.barterSkill) * 0.05f + 1f))));
 								
-								string[] tempStats = stringArray[6].Split(';');
+								string[] tempStats = playerItem[6].Split(';');
 								foreach(string o in tempStats)
 								{
 									string[] stats = o.Split(':');
@@ -427,10 +427,10 @@ public partial class NPCHandler : MonoBehaviour {
 								}
 							}
 							
-							if (stringArray[4] == "1")
+							if (playerItem[4] == "1")
 							{
-								itemQuan = System.Convert.ToInt32(stringArray[5]);
-								GUI.Label(new Rect(50 + x * ButtonWidth, 100 + y * ButtonHeight, ButtonWidth, ButtonHeight), stringArray[5], QuanLabel);
+								itemQuan = System.Convert.ToInt32(playerItem[5]);
+								GUI.Label(new Rect(50 + x * ButtonWidth, 100 + y * ButtonHeight, ButtonWidth, ButtonHeight), playerItem[5], QuanLabel);
 							} 
 						} else {
 							GUI.Label(new Rect(50 + x * ButtonWidth, 100 + y * ButtonHeight, ButtonWidth, ButtonHeight), string.Empty, InvButton);

@@ -112,12 +112,12 @@ public partial class NPCHandler : MonoBehaviour {
 						player.AddXP(System.Convert.ToInt32(myQuestReward[2]));
 								
 						//Removes the Quest from the Player class.
-						List<string> stringList = new List<string>(myQuests);
+						List<string> questList = new List<string>(myQuests);
 						// questData is rebuilt from the same split that chose questID, so the
 						// record removed is the one whose rewards were just paid.
-						stringList.RemoveAt(questID);
+						questList.RemoveAt(questID);
 									
-						player.questData = string.Join("|", stringList.ToArray());
+						player.questData = string.Join("|", questList.ToArray());
 									
 						//Sound effect, Quest giver active not active
 							
@@ -293,10 +293,10 @@ public partial class NPCHandler : MonoBehaviour {
 						player.AddXP(System.Convert.ToInt32(myQuestReward[2]));
 								
 						//Removes the Quest from the Player class.
-						List<string> stringList = new List<string>(myQuests);
-						stringList.RemoveAt(questID);
+						List<string> questList = new List<string>(myQuests);
+						questList.RemoveAt(questID);
 									
-						player.questData = string.Join("|", stringList.ToArray());
+						player.questData = string.Join("|", questList.ToArray());
 									
 						//Sound effect, Quest giver active not active
 							
@@ -440,10 +440,10 @@ public partial class NPCHandler : MonoBehaviour {
 						player.AddItem("Ring of Secrets,114,5,0,0,1,1:1,1");
 								
 						//Removes the Quest from the Player class.
-						List<string> stringList = new List<string>(myQuests);
-						stringList.RemoveAt(questID);
+						List<string> questList = new List<string>(myQuests);
+						questList.RemoveAt(questID);
 									
-						player.questData = string.Join("|", stringList.ToArray());
+						player.questData = string.Join("|", questList.ToArray());
 									
 						//Sound effect, Quest giver active not active
 							

@@ -1395,9 +1395,9 @@ public class Player : MonoBehaviour {
 					playerItems = data;
 				} else {
 					// add id of item to temporary string, create new array with that information
-					List<string> newStringTemp = new List<string> (items);
-					newStringTemp.Add (data);
-					playerItems = string.Join ("|", newStringTemp.ToArray ());
+					List<string> itemList = new List<string> (items);
+					itemList.Add (data);
+					playerItems = string.Join ("|", itemList.ToArray ());
 				}
 			}
 		}
@@ -1412,9 +1412,9 @@ public class Player : MonoBehaviour {
 		string[] items = playerItems.Split('|');
 		
 		// remove item
-		List<string> newStringTemp = new List<string>(items);
-		newStringTemp.RemoveAt(index);
-		playerItems = string.Join("|", newStringTemp.ToArray());
+		List<string> itemList = new List<string>(items);
+		itemList.RemoveAt(index);
+		playerItems = string.Join("|", itemList.ToArray());
 	}
 
 	/// <summary>
@@ -1478,10 +1478,10 @@ public class Player : MonoBehaviour {
 
 			// The slot is replaced by an empty string rather than removed, so every other slot
 			// keeps its index, which is its type id.
-			List<string> newStringTemp = new List<string> (equippedItems);
-			newStringTemp.RemoveAt (index);
-			newStringTemp.Insert (index, string.Empty);
-			playerEquipped = string.Join ("|", newStringTemp.ToArray ());
+			List<string> itemList = new List<string> (equippedItems);
+			itemList.RemoveAt (index);
+			itemList.Insert (index, string.Empty);
+			playerEquipped = string.Join ("|", itemList.ToArray ());
 			AddItem (string.Join(",", item));
 			// BuildChar refreshes the hero after the equipment string changes. It looks up an
 			// object named "Player" that carries a BuildHero component.
@@ -1728,15 +1728,15 @@ public class Player : MonoBehaviour {
 					playerItems = item;
 				} else {
 					// add id of item to temporary string, create new array with that information
-					List<string> newStringTemp = new List<string> (playerItems.Split ('|'));
-					newStringTemp.Add (item);
-					playerItems = string.Join ("|", newStringTemp.ToArray ());
+					List<string> itemList = new List<string> (playerItems.Split ('|'));
+					itemList.Add (item);
+					playerItems = string.Join ("|", itemList.ToArray ());
 				}
 			}
 			// The record is appended to the inventory first and only then removed from the chest.
-			List<string> removeItem = new List<string> (chestItems);
-			removeItem.RemoveAt (index);
-			storage1 = string.Join ("|", removeItem.ToArray ());
+			List<string> chestList = new List<string> (chestItems);
+			chestList.RemoveAt (index);
+			storage1 = string.Join ("|", chestList.ToArray ());
 		} else if (chest == 1 && PlayerPrefs.GetInt ("storage2status") == 1) {
 			string[] chestItems = storage2.Split ('|');
 			string item = chestItems [index];
@@ -1745,14 +1745,14 @@ public class Player : MonoBehaviour {
 					playerItems = item;
 				} else {
 					// add id of item to temporary string, create new array with that information
-					List<string> newStringTemp = new List<string> (playerItems.Split ('|'));
-					newStringTemp.Add (item);
-					playerItems = string.Join ("|", newStringTemp.ToArray ());
+					List<string> itemList = new List<string> (playerItems.Split ('|'));
+					itemList.Add (item);
+					playerItems = string.Join ("|", itemList.ToArray ());
 				}
 			}
-			List<string> removeItem = new List<string> (chestItems);
-			removeItem.RemoveAt (index);
-			storage2 = string.Join ("|", removeItem.ToArray ());
+			List<string> chestList = new List<string> (chestItems);
+			chestList.RemoveAt (index);
+			storage2 = string.Join ("|", chestList.ToArray ());
 		} else if (chest == 2 && PlayerPrefs.GetInt ("storage3status") == 1) {
 			string[] chestItems = storage3.Split ('|');
 			string item = chestItems [index];
@@ -1761,14 +1761,14 @@ public class Player : MonoBehaviour {
 					playerItems = item;
 				} else {
 					// add id of item to temporary string, create new array with that information
-					List<string> newStringTemp = new List<string> (playerItems.Split ('|'));
-					newStringTemp.Add (item);
-					playerItems = string.Join ("|", newStringTemp.ToArray ());
+					List<string> itemList = new List<string> (playerItems.Split ('|'));
+					itemList.Add (item);
+					playerItems = string.Join ("|", itemList.ToArray ());
 				}
 			}
-			List<string> removeItem = new List<string> (chestItems);
-			removeItem.RemoveAt (index);
-			storage3 = string.Join ("|", removeItem.ToArray ());
+			List<string> chestList = new List<string> (chestItems);
+			chestList.RemoveAt (index);
+			storage3 = string.Join ("|", chestList.ToArray ());
 		}
 	}
 	
@@ -1790,16 +1790,16 @@ public class Player : MonoBehaviour {
 					storage1 = item;
 				} else {
 					// add id of item to temporary string, create new array with that information
-					List<string> newStringTemp = new List<string> (storage1.Split ('|'));
-					newStringTemp.Add (item);
-					storage1 = string.Join ("|", newStringTemp.ToArray ());
+					List<string> itemList = new List<string> (storage1.Split ('|'));
+					itemList.Add (item);
+					storage1 = string.Join ("|", itemList.ToArray ());
 				}
 				{
 					// The record is removed from the inventory only after it has been added to the
 					// chest.
-					List<string> newStringTemp2 = new List<string> (storeItem);
-					newStringTemp2.RemoveAt (InvIndex);
-					playerItems = string.Join ("|", newStringTemp2.ToArray ());
+					List<string> remainingItems = new List<string> (storeItem);
+					remainingItems.RemoveAt (InvIndex);
+					playerItems = string.Join ("|", remainingItems.ToArray ());
 				}
 			}
 		} else if (storage == 1 && PlayerPrefs.GetInt ("storage2status") == 1) {
@@ -1810,14 +1810,14 @@ public class Player : MonoBehaviour {
 					storage2 = item;
 				} else {
 					// add id of item to temporary string, create new array with that information
-					List<string> newStringTemp = new List<string> (storage2.Split ('|'));
-					newStringTemp.Add (item);
-					storage2 = string.Join ("|", newStringTemp.ToArray ());
+					List<string> itemList = new List<string> (storage2.Split ('|'));
+					itemList.Add (item);
+					storage2 = string.Join ("|", itemList.ToArray ());
 				}
 				{
-					List<string> newStringTemp2 = new List<string> (storeItem);
-					newStringTemp2.RemoveAt (InvIndex);
-					playerItems = string.Join ("|", newStringTemp2.ToArray ());
+					List<string> remainingItems = new List<string> (storeItem);
+					remainingItems.RemoveAt (InvIndex);
+					playerItems = string.Join ("|", remainingItems.ToArray ());
 				}
 			}
 		} else if (storage == 2 && PlayerPrefs.GetInt ("storage3status") == 1) {
@@ -1828,14 +1828,14 @@ public class Player : MonoBehaviour {
 					storage3 = item;
 				} else {
 					// add id of item to temporary string, create new array with that information
-					List<string> newStringTemp = new List<string> (storage3.Split ('|'));
-					newStringTemp.Add (item);
-					storage3 = string.Join ("|", newStringTemp.ToArray ());
+					List<string> itemList = new List<string> (storage3.Split ('|'));
+					itemList.Add (item);
+					storage3 = string.Join ("|", itemList.ToArray ());
 				}
 				{
-					List<string> newStringTemp2 = new List<string> (storeItem);
-					newStringTemp2.RemoveAt (InvIndex);
-					playerItems = string.Join ("|", newStringTemp2.ToArray ());
+					List<string> remainingItems = new List<string> (storeItem);
+					remainingItems.RemoveAt (InvIndex);
+					playerItems = string.Join ("|", remainingItems.ToArray ());
 				}
 			}
 		}

@@ -60,12 +60,12 @@ public class QuestHandler : MonoBehaviour
         // ten fields.
         questData[9] = "1";
 
-        List<String> temp = new List<String>(quests);
+        List<String> questList = new List<String>(quests);
         // Replaces the record in place so other quests keep their indexes.
-        temp.RemoveAt(questID);
-        temp.Insert(questID, String.Join(";", questData));
+        questList.RemoveAt(questID);
+        questList.Insert(questID, String.Join(";", questData));
 
-        p.questData = String.Join("|", temp.ToArray());
+        p.questData = String.Join("|", questList.ToArray());
         
     }
 
