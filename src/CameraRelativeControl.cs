@@ -87,8 +87,8 @@ public class CameraRelativeControl : MonoBehaviour {
 					cameraObject.audio.PlayOneShot(drink);
 					p.healthPots--;
 					p.AddHealth(500);
-					GameObject gg = Instantiate(healthFX, transform.position, Quaternion.identity) as GameObject;
-					gg.transform.parent = transform;
+					GameObject effect = Instantiate(healthFX, transform.position, Quaternion.identity) as GameObject;
+					effect.transform.parent = transform;
 				}
 			}
 			else if(manaHotkey.HitTest(touch.position) && touch.phase == TouchPhase.Began) {
@@ -96,8 +96,8 @@ public class CameraRelativeControl : MonoBehaviour {
 					cameraObject.audio.PlayOneShot(drink);
 					p.manaPots--;
 					p.AddMana(250);
-					GameObject gg = Instantiate(manaFX, transform.position, Quaternion.identity) as GameObject;
-					gg.transform.parent = transform;
+					GameObject effect = Instantiate(manaFX, transform.position, Quaternion.identity) as GameObject;
+					effect.transform.parent = transform;
 				}
 			}
 		}

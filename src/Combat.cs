@@ -514,10 +514,10 @@ public class Combat : MonoBehaviour {
 					AudioSource.PlayClipAtPoint(bowSwish, target.position);
 					
 					arrowFab.transform.LookAt(new Vector3(target.position.x, 1, target.position.z));
-					Projectile pi = arrowFab.GetComponent<Projectile>();
-					pi.target = target;
-					pi.DmgAmt = DmgAmt;
-					pi.forNPC = true;
+					Projectile projectile = arrowFab.GetComponent<Projectile>();
+					projectile.target = target;
+					projectile.DmgAmt = DmgAmt;
+					projectile.forNPC = true;
 
 					Physics.IgnoreCollision(arrowFab.collider, me.collider);
 					

@@ -36,15 +36,15 @@ public class DropHandler : MonoBehaviour{
 		GameObject go = Instantiate(goldPrefab, position, Quaternion.identity) as GameObject;
 		DroppedItem di = go.AddComponent<DroppedItem>();
 		// Luck adds a flat 5 gold per point: 100 gold with luck 3 drops 115.
-		int _amount = amount + (p.luckSkill*5);
+		int gold = amount + (p.luckSkill*5);
 		// Hardcore scales the total by 1.5 and truncates: 115 becomes 172.
-		if(p.hardcore == 1) _amount = (int) (_amount * 1.5f);
+		if(p.hardcore == 1) gold = (int) (gold * 1.5f);
 		di.isGold = true;
-		di.goldAmt = _amount;
+		di.goldAmt = gold;
 
 		// "n0" groups thousands with the current culture's separator, so 1500 shows as "1,500
 		// Gold" in many locales.
-		di.itemLabel = _amount.ToString("n0")+" Gold";
+		di.itemLabel = gold.ToString("n0")+" Gold";
 	}
 	
 	public void DropItem(Vector3 position){

@@ -44,7 +44,7 @@ public partial class NPCHandler : MonoBehaviour {
                     // A chest is serialized as records joined by '|'. Each record is split on ','
                     // into fields: 0 name, 1 icon index, 2 type index, 3 value, 4 stackable flag,
                     // 5 quantity, 6 mod list, 7 button style index.
-                    string[] storageItemsA = player.storage1.Split('|');
+                    string[] chestItems = player.storage1.Split('|');
                     int slot = 0;
                     int Width = 100;
                     int Height = 80;
@@ -98,13 +98,13 @@ public partial class NPCHandler : MonoBehaviour {
                             // The empty check is needed because splitting an empty string gives
                             // one empty element. Without it, an empty chest would try to parse a
                             // blank record.
-                            if (slot < storageItemsA.Length && player.storage1 != string.Empty)
+                            if (slot < chestItems.Length && player.storage1 != string.Empty)
                             {
                                 int itemTyp;
                                 // Every record must have at least 8 fields. Convert.ToInt32 on
                                 // fields 1, 2, 3 and 7 throws if a field is missing or not a
                                 // number.
-                                string[] storeItem = storageItemsA[slot].Split(',');
+                                string[] storeItem = chestItems[slot].Split(',');
 
                                 // The icon and button style are looked up by index, so fields 1
                                 // and 7 must be within range of itemIcons and InvButtonz.
@@ -210,13 +210,13 @@ public partial class NPCHandler : MonoBehaviour {
                                         playerItemValue = Convert.ToInt32(playerEqSlots[3]);
                                         // An equipped record uses the same field layout as a
                                         // stored one: 0 name, 3 value, 6 mods.
-                                        string[] itmStats = playerEqSlots[6].Split(';');
+                                        string[] equippedMods = playerEqSlots[6].Split(';');
 
                                         // The equipped item uses different codes for Health and
                                         // Mana (21 to 28, each a fixed amount) than the stored
                                         // item does (6 and 7). The two lists are separate for this
                                         // reason.
-                                        foreach (string item in itmStats)
+                                        foreach (string item in equippedMods)
                                         {
                                             string[] its = item.Split(':');
                                             if (its[0] == "0")
@@ -353,7 +353,7 @@ public partial class NPCHandler : MonoBehaviour {
                 if (storageStatus[1] == 1)
                 {
                     // This tab works the same as chest 1, but reads storage2 and uses index 1.
-                    string[] storageItemsA = player.storage2.Split('|');
+                    string[] chestItems = player.storage2.Split('|');
                     int slot = 0;
                     int Width = 100;
                     int Height = 80;
@@ -392,10 +392,10 @@ public partial class NPCHandler : MonoBehaviour {
 
                             // As with chest 1, the empty check keeps a blank record from being
                             // parsed.
-                            if (slot < storageItemsA.Length && player.storage2 != string.Empty)
+                            if (slot < chestItems.Length && player.storage2 != string.Empty)
                             {
                                 int itemTyp;
-                                string[] storeItem = storageItemsA[slot].Split(',');
+                                string[] storeItem = chestItems[slot].Split(',');
 
                                 if (GUI.Button(new Rect(50 + c * Width, 145 + r * Height, Width, Height),
                                     itemIcons[Convert.ToInt32(storeItem[1])],
@@ -486,9 +486,9 @@ public partial class NPCHandler : MonoBehaviour {
                                     {
                                         playerItemName = playerEqSlots[0];
                                         playerItemValue = Convert.ToInt32(playerEqSlots[3]);
-                                        string[] itmStats = playerEqSlots[6].Split(';');
+                                        string[] equippedMods = playerEqSlots[6].Split(';');
 
-                                        foreach (string item in itmStats)
+                                        foreach (string item in equippedMods)
                                         {
                                             string[] its = item.Split(':');
                                             if (its[0] == "0")
@@ -643,7 +643,7 @@ public partial class NPCHandler : MonoBehaviour {
                 if (storageStatus[2] == 1)
                 {
                     // This tab works the same as chest 1, but reads storage3 and uses index 2.
-                    string[] storageItemsA = player.storage3.Split('|');
+                    string[] chestItems = player.storage3.Split('|');
                     int slot = 0;
                     int Width = 100;
                     int Height = 80;
@@ -681,10 +681,10 @@ public partial class NPCHandler : MonoBehaviour {
                             string[] playerEq = player.playerEquipped.Split('|');
 
                             // As before, the empty check keeps a blank record from being parsed.
-                            if (slot < storageItemsA.Length && player.storage3 != string.Empty)
+                            if (slot < chestItems.Length && player.storage3 != string.Empty)
                             {
                                 int itemTyp;
-                                string[] storeItem = storageItemsA[slot].Split(',');
+                                string[] storeItem = chestItems[slot].Split(',');
 
                                 if (GUI.Button(new Rect(50 + c * Width, 145 + r * Height, Width, Height),
                                     itemIcons[Convert.ToInt32(storeItem[1])],
@@ -772,9 +772,9 @@ public partial class NPCHandler : MonoBehaviour {
                                     {
                                         playerItemName = playerEqSlots[0];
                                         playerItemValue = Convert.ToInt32(playerEqSlots[3]);
-                                        string[] itmStats = playerEqSlots[6].Split(';');
+                                        string[] equippedMods = playerEqSlots[6].Split(';');
 
-                                        foreach (string item in itmStats)
+                                        foreach (string item in equippedMods)
                                         {
                                             string[] its = item.Split(':');
                                             if (its[0] == "0")
@@ -925,7 +925,7 @@ public partial class NPCHandler : MonoBehaviour {
         else if (StoragePage == 1)
         {
             // Inventory records use the same ',' field layout as chest records.
-            string[] playerItmA = player.playerItems.Split('|');
+            string[] inventoryItems = player.playerItems.Split('|');
             int slot = 0;
 
             GUI.Box(new Rect(460, 145, 300, 315), string.Empty);
@@ -958,10 +958,10 @@ public partial class NPCHandler : MonoBehaviour {
                     string[] playerEq = player.playerEquipped.Split('|');
 
                     // As on the chest pages, an empty string would split into one blank record.
-                    if (slot < playerItmA.Length && player.playerItems != string.Empty)
+                    if (slot < inventoryItems.Length && player.playerItems != string.Empty)
                     {
                         int itemTyp;
-                        string[] playerItem = playerItmA[slot].Split(',');
+                        string[] playerItem = inventoryItems[slot].Split(',');
 
                         // This grid starts at y=100 and uses ButtonWidth and ButtonHeight, so its
                         // slots are spaced differently from the chest grid at y=145.
