@@ -87,7 +87,7 @@ public class APIResponse
 
     public bool error;
 
-    private Dictionary<string,string> Payload;
+    private Dictionary<string,string> values;
 
     public string payload;
     public string code;
@@ -96,16 +96,16 @@ public class APIResponse
     public APIResponse(string response, APIMessage.MessageType type, string parameters)
     {
         Debug.Log("APIResponse: Reponse: " + response);
-        Payload = new JSONObject(response, false).ToDictionary();
+        values = new JSONObject(response, false).ToDictionary();
         JsonResponse = response;
-        code = Payload["code"];
-        if (Payload.ContainsKey("payload"))
+        code = values["code"];
+        if (values.ContainsKey("payload"))
         {
-            message = Payload["payload"].Split('|');
-            payload = Payload["payload"];
+            message = values["payload"].Split('|');
+            payload = values["payload"];
         }
 
-        if (Payload["status"] == "Failure") {
+        if (values["status"] == "Failure") {
             error = true;
             Debug.Log("APIRESPONSE - Error: " + code + " JSONResponse: " + JsonResponse);
         }

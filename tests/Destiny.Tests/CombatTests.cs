@@ -19,7 +19,7 @@ public class CombatTests
     [Fact]
     public void PlayerHitsEnemyByAttackButtonAndByTapAfterCooldown()
     {
-        var g = new Game(5);
+        var g = new Game(Levels.Dungeon);
         var dk = E("Dark Knight");
         g.Run("move Player -35 0 13", "press Attack", "frames 1");
         int hit = dk.MaxHealth - dk.Health;
@@ -36,7 +36,7 @@ public class CombatTests
     [Fact]
     public void BowShotFliesAsProjectileAndHitsTheEnemy()
     {
-        var g = new Game(5);
+        var g = new Game(Levels.Dungeon);
         var dk = E("Dark Knight");
         g.Run("send PlayerScript AddItem \"Short Bow,27,7,30,0,1,0:6,0\"", "send PlayerScript Use 3", "move Player -35 0 8", "tap Dark Knight");
         Assert.NotNull(GameObject.Find("Arrow(Clone)"));
@@ -56,7 +56,7 @@ public class CombatTests
     [Fact]
     public void EnemyInReachHitsPlayerEveryTwoSecondsAndArcherFromAfar()
     {
-        var g = new Game(5);
+        var g = new Game(Levels.Dungeon);
         var p = g.Player;
         var dk = E("Dark Knight");
         g.Run("move Player -35 0 11", "wait 0.5");
@@ -79,7 +79,7 @@ public class CombatTests
     [Fact]
     public void KilledEnemyGivesXpAndKillDropsLootAndIsGone()
     {
-        var g = new Game(5);
+        var g = new Game(Levels.Dungeon);
         var p = g.Player;
         var dk = E("Dark Knight");
         int xp = dk.XPAmt;
@@ -98,7 +98,7 @@ public class CombatTests
     [Fact]
     public void SpellHotkeyCastsItsSpellAtTheTappedEnemy()
     {
-        var g = new Game(5);
+        var g = new Game(Levels.Dungeon);
         var p = g.Player;
         var dk = E("Dark Knight");
         p.spellHotkey = 1; // Water Strike: 25 + magic 5 damage for 18 - magic 5 mana
@@ -117,7 +117,7 @@ public class CombatTests
     [Fact]
     public void PotionHotkeysDrinkOnlyBelowMax()
     {
-        var g = new Game(5);
+        var g = new Game(Levels.Dungeon);
         var p = g.Player;
         g.Run("touch ItemHotkey", "touch ManaHotkey");
         Assert.Equal((2, 2), (p.healthPots, p.manaPots));
@@ -135,7 +135,7 @@ public class CombatTests
     [Fact]
     public void PlayerDamageAddsSkillModsAndStatCritDoublesAndCooldownBlocks()
     {
-        var g = new Game(5);
+        var g = new Game(Levels.Dungeon);
         var p = g.Player;
         var dk = E("Dark Knight");
         dk.Health = dk.MaxHealth = 1000;
@@ -180,7 +180,7 @@ public class CombatTests
     [Fact]
     public void EachEnemyKindHitsThroughItsOwnPathWithDefenceFlooredAtZero()
     {
-        var g = new Game(5);
+        var g = new Game(Levels.Dungeon);
         var p = g.Player;
         foreach (var (name, sound) in new[] { ("Dark Knight", "sword clash"), ("Giant Spider", "spider attack"), ("Giant Gel", "spider attack"),
             ("Cerberus", "dog growl"), ("Demon", "demon attack"), ("Barbarian", "grunt") })
@@ -219,7 +219,7 @@ public class CombatTests
     [Fact]
     public void HealerMendsFirstHurtEnemyWithinTwentyCappedAtMax()
     {
-        var g = new Game(5);
+        var g = new Game(Levels.Dungeon);
         var (gel, dog, pyro, healer) = (E("Giant Gel"), E("Cerberus"), E("Pyromage"), E("Dark Healer"));
         pyro.Health = 1; // 40 units away
         dog.Health = dog.MaxHealth - 1;
@@ -239,7 +239,7 @@ public class CombatTests
     [Fact]
     public void SpellCostNeverBelowTenAndNeedsTheBaseCost()
     {
-        var g = new Game(5);
+        var g = new Game(Levels.Dungeon);
         var p = g.Player;
         var sp = Game.Get<Spells>("Spells");
         var (dk, bandit) = (E("Dark Knight"), E("Bandit"));

@@ -14,7 +14,7 @@ public class ItemTests
     [Fact]
     public void BillyQuestIsAcceptedKilledInDungeonAndPaidOnHandIn()
     {
-        var g = new Game(4);
+        var g = new Game(Levels.Town);
         string[] f = null;
         for (int i = 0; i < 100 && f == null; i++)
         {
@@ -25,7 +25,7 @@ public class ItemTests
         Assert.True(Shown("Come back when you're finished with the task I already gave you."));
         Assert.Equal(string.Join(";", f) + ";0;0", g.Player.questData);
         g.Run("click close", "move Player 30 0 -8", "press Interact", "click Enter the Dungeon", "wait 2");
-        Assert.Equal(5, Application.loadedLevel);
+        Assert.Equal(Levels.Dungeon, Application.loadedLevel);
         Assert.NotNull(GameObject.Find(f[6]).GetComponent<QuestHandler>());
         g.Run("move Bandit 40 0 -40", "send PlayerScript Use 2", "move Player -45 0 13");
         for (int i = 0; i < 40 && GameObject.Find(f[6]) != null; i++) g.Run("press Attack", "wait 0.8");
@@ -35,7 +35,7 @@ public class ItemTests
         for (int i = 0; i < 3 && !g.Player.CheckForItem(f[5]); i++) g.Run("press Pickup");
         Assert.True(g.Player.CheckForItem(f[5]));
         g.Run("move Player 10 0 -8", "tap Ascend Dungeon", "click Yes", "wait 2", "move Player 20 0 8", "press Interact");
-        Assert.Equal(4, Application.loadedLevel);
+        Assert.Equal(Levels.Town, Application.loadedLevel);
         Assert.Contains(GUI.Drawn, i => i.Text.EndsWith("Gold: " + f[1] + "\nExperience: " + f[2]));
         int gold = g.Player.totalGold, xp = g.Player.playerXP;
         g.Run("click Complete Quest");
@@ -48,7 +48,7 @@ public class ItemTests
     [Fact]
     public void DropsArePickedUpByLabelWalkingAndPickupButton()
     {
-        var g = new Game(5);
+        var g = new Game(Levels.Dungeon);
         int gold = g.Player.totalGold;
         g.Run("send DropHandler DropGold 40 0,0,3", "frames 1", "click 40 Gold");
         Assert.Equal(gold + 40, g.Player.totalGold);
@@ -70,7 +70,7 @@ public class ItemTests
     [Fact]
     public void InventoryPotionEquipSwapUnequipRefreshHero()
     {
-        var g = new Game(4);
+        var g = new Game(Levels.Town);
         var weapon = Game.Get<BuildHero>("Player").pieces[7];
         Assert.False(weapon.activeSelf);
         g.Run("send PlayerScript DeductHealth 60", "send PlayerScript Use 0");
@@ -95,7 +95,7 @@ public class ItemTests
     [Fact]
     public void ChestDropsGoldOrItemOrSpringsATrapOnlyOnce()
     {
-        var g = new Game(5);
+        var g = new Game(Levels.Dungeon);
         var seen = new System.Collections.Generic.HashSet<string>();
         for (int i = 0; i < 200 && seen.Count < 4; i++)
         {
@@ -123,7 +123,7 @@ public class ItemTests
     [Fact]
     public void QuestRecordLayoutAndAcceptAppendsGiverAndFlag()
     {
-        var g = new Game(4);
+        var g = new Game(Levels.Town);
         var qg = Game.Get<QuestGenerator>("QuestGen");
         foreach (int cur in new[] { 0, 4 })
             for (int i = 0; i < 200; i++)
@@ -154,7 +154,7 @@ public class ItemTests
     [Fact]
     public void QuestMonstersSpawnForOpenQuestsOfTheLevelAndMarkDoneOnDeath()
     {
-        var g = new Game(4);
+        var g = new Game(Levels.Town);
         string R(int type, int lvl, string item, string mob, int done) => $"t;300;100;{type};{lvl};{item};{mob};i;0;{done}";
         string[] q = { R(0, 1, "Ring of Light", "Toki the Grim", 0), R(0, 1, "Necklace of Vision", "Raim the Fey", 0),
             R(1, 1, "Ring of Purity", "Koras the Shady", 0), R(0, 2, "Ring of Light", "Tian the Grim", 0), R(0, 1, "Ring of Light", "Lael the Grim", 1) };
@@ -184,7 +184,7 @@ public class ItemTests
     [Fact]
     public void HandInNeedsTheItemThenPaysRemovesAndCounts()
     {
-        var g = new Game(4);
+        var g = new Game(Levels.Town);
         string david = "t;50;60;1;1;Ring of Vision;Raim the Fey;i;1;0", billy = "t;300;100;0;1;Ring of Light;Toki the Grim;i;0;1";
         g.Player.questData = david + "|" + billy;
         g.Run("move Player 20 0 8", "press Interact", "frames 1");
@@ -208,7 +208,7 @@ public class ItemTests
     [Fact]
     public void KillQuestHandInAfterAnItemQuestNeedsNoItem()
     {
-        var g = new Game(4);
+        var g = new Game(Levels.Town);
         g.Player.questData = "t;300;100;0;1;Ring of Light;Toki the Grim;i;0;0|t;50;60;1;1;Ring of Vision;Raim the Fey;i;1;1";
         g.Run("move Player 20 0 8", "press Interact", "click Okay", "move Player 30 0 8", "press Interact", "frames 1");
         Assert.Contains(GUI.Drawn, i => i.Text.EndsWith("Rewards:\nGold: 50\nExperience: 60"));
@@ -217,7 +217,7 @@ public class ItemTests
     [Fact]
     public void AddItemSkipsBadRecordsAndHoldsSixteen()
     {
-        var g = new Game(5);
+        var g = new Game(Levels.Dungeon);
         var p = g.Player;
         string R(int i) => $"Stone {i},1,9,1,0,1,100:1,0";
         p.playerItems = "";
@@ -245,7 +245,7 @@ public class ItemTests
     [Fact]
     public void UseSwapAndUnequipMoveEveryStatAndSkillIdButNoPoints()
     {
-        var g = new Game(4);
+        var g = new Game(Levels.Town);
         var p = g.Player;
         const string A = "Charm,115,6,1,0,1,2:1;3:2;4:3;5:4;14:5;15:6;16:7;17:8;18:9;19:10;20:11;0:50;1:60;6:70,1", B = "Amulet,115,6,1,0,1,2:20;17:4,0",
             M = "Mana Potion,84,8,100,0,2,7,0", H = "Health Potion,113,8,200,0,1,6,0";
@@ -274,7 +274,7 @@ public class ItemTests
     [Fact]
     public void DropGoldAddsFiveALuckPointAndHardcoreTimesOneAndAHalf()
     {
-        var g = new Game(5);
+        var g = new Game(Levels.Dungeon);
         int gold = g.Player.totalGold;
         g.Player.luckSkill = 3;
         g.Run("send DropHandler DropGold 100 0,0,3", "frames 1");
@@ -292,7 +292,7 @@ public class ItemTests
     [Fact]
     public void DropLabelStyleFollowsQualityAndSelectionAndTownShowsFarther()
     {
-        var g = new Game(4);
+        var g = new Game(Levels.Town);
         string[] at = { "-8,0,0", "0,0,8", "8,0,0", "0,0,-8" };
         for (int q = 0; q < 4; q++) g.Run($"send DropHandler DropItem \"Q{q},1,5,1,0,1,2:1,{q}\" {at[q]}");
         g.Run("frames 1");
@@ -319,7 +319,7 @@ public class ItemTests
     [Fact]
     public void ItemGeneratorRecordsFollowTheLayoutForEveryType()
     {
-        var g = new Game(4);
+        var g = new Game(Levels.Town);
         g.Player.playerLevel = 7;
         g.Player.CurrentDungeonLevel = 2;
         var ig = Game.Get<DropHandler>("DropHandler").ig;

@@ -12,7 +12,7 @@ public class OnlineTests : IDisposable
 
     Game Town()
     {
-        var g = new Game(4);
+        var g = new Game(Levels.Town);
         APIMessage.api = server.Url;
         return g;
     }

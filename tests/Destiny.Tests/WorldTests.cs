@@ -12,7 +12,7 @@ public class WorldTests
     [Fact]
     public void JoystickWalksAtTownSpeedsAndTapControlWalksToTheTappedGround()
     {
-        var g = new Game(4);
+        var g = new Game(Levels.Town);
         g.Run("stick 1 0", "frames 59", "stick 0 0");
         Assert.Equal(6f, Hero.position.x, 2);
         g.Player.autorun = true;
@@ -46,7 +46,7 @@ public class WorldTests
     [Fact]
     public void FishingPanelOpensNearTheSpotSetHookDoesNothingStopRestoresControls()
     {
-        var g = new Game(4);
+        var g = new Game(Levels.Town);
         g.Run("frames 1");
         Assert.False(Drawn("Start Fishing!"));
         g.Run("move Player -45 0 0", "click Start Fishing!", "frames 1");
@@ -76,7 +76,7 @@ public class WorldTests
     [Fact]
     public void BlackjackBetIsFlooredTakenOnceAndHidesTheSlider()
     {
-        var g = new Game(11);
+        var g = new Game(Levels.Blackjack);
         int gold = g.Player.totalGold;
         g.Run("slide 0 37.8", "frames 1");
         Assert.True(Drawn("Bet 37"));
@@ -94,7 +94,7 @@ public class WorldTests
         try
         {
             Destiny.isDemo = true;
-            var g = new Game(11);
+            var g = new Game(Levels.Blackjack);
             g.Run("frames 1");
             Assert.DoesNotContain(GUI.Drawn, i => i.Kind == "Slider");
             g.Run("click Purchase Destiny");
@@ -112,7 +112,7 @@ public class WorldTests
     [Fact]
     public void PortalTriggerPausesNoResumesAndEnterLoadsTheDungeonThroughLoading()
     {
-        var g = new Game(4);
+        var g = new Game(Levels.Town);
         g.Run("move Player " + At("Portal"));
         Assert.Equal(0f, Time.timeScale);
         Assert.True(Drawn("Enter the Dungeon"));
@@ -122,14 +122,14 @@ public class WorldTests
         Assert.False(Drawn("Enter the Dungeon"));
         g.Run("move Player 0 0 0", "move Player " + At("Portal"), "click Enter the Dungeon", "wait 2");
         Assert.Equal(new[] { 4, 7, 5 }, Engine.LevelsLoaded);
-        Assert.Equal(5, Application.loadedLevel);
+        Assert.Equal(Levels.Dungeon, Application.loadedLevel);
         Assert.Empty(Engine.Errors);
     }
 
     [Fact]
     public void LabelMinimapAndHotkeyCountsFollowThePlayer()
     {
-        var g = new Game(4);
+        var g = new Game(Levels.Town);
         g.Player.playerCurrentHP = 50;
         g.Run("move Player 10 0 5", "touch ItemHotkey", "frames 1");
         var label = GUI.Drawn.Single(i => i.Text == "Dungeon Level " + g.Player.CurrentDungeonLevel);
@@ -147,7 +147,7 @@ public class WorldTests
     [Fact]
     public void ReplenishHealsAFiftiethEveryTwoSecondsWithASoundAtHalfHealth()
     {
-        var g = new Game(4);
+        var g = new Game(Levels.Town);
         var p = g.Player;
         (p.playerCurrentHP, p.playerCurrentMP) = (40, 30);
         for (int i = 0; i < 130 && p.playerCurrentHP == 40; i++) g.Run("frames 1");
@@ -167,7 +167,7 @@ public class WorldTests
     [Fact]
     public void NotificationOutlivesALevelLoadFadesAfterFourSecondsAndCloses()
     {
-        var g = new Game(4);
+        var g = new Game(Levels.Town);
         g.Run("send PlayerScript ToggleAchievement 5", "load 5");
         Assert.True(Drawn("Achievement Unlocked!") && Drawn(g.Player.achievementIDs[5]));
         g.Run("wait 3.8");
@@ -185,7 +185,7 @@ public class WorldTests
         var (w, h, pf) = (Screen.width, Screen.height, Application.platform);
         try
         {
-            var g = new Game(4);
+            var g = new Game(Levels.Town);
             g.Run("wait 5");
             var n = GameObject.Find("FishPath").GetComponent<iTweenPath>().nodes;
             float total = Vector3.Distance(n[0], n[1]) + Vector3.Distance(n[1], n[2]);
