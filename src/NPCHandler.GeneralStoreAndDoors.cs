@@ -82,7 +82,7 @@ public partial class NPCHandler : MonoBehaviour {
 								// The listed value is divided by (barter * 0.05 + 1) and then
 								// never allowed above the listed value. For example, barter 10
 								// gives a factor of 1.5, so 300 becomes 200.
-								BuyitemValue = System.Convert.ToInt32(System.Convert.ToSingle(shopItem[3]) / (System.Convert.ToSingle(player.barterSkill) * 0.05f + 1f));
+								BuyitemValue = System.Convert.ToInt32(System.Convert.ToSingle(shopItem[3]) / (player.barterSkill * 0.05f + 1f));
 								
 								if(BuyitemValue > System.Convert.ToInt32(shopItem[3]))
 								{
@@ -309,14 +309,14 @@ public partial class NPCHandler : MonoBehaviour {
 								// 1), and it is capped at the listed value. For a value of 300:
 								// barter 10 gives 150 * 1.5 = 225, barter 20 gives 300, and barter
 								// 30 would give 375 but is capped at 300.
-								itemValue = System.Convert.ToInt32((System.Convert.ToSingle(playerItem[3]) / 2f) * (System.Convert.ToSingle(player.barterSkill) * 0.05f + 1f));
+								itemValue = System.Convert.ToInt32((System.Convert.ToSingle(playerItem[3]) / 2f) * (player.barterSkill * 0.05f + 1f));
 								
 								if(itemValue > System.Convert.ToInt32(playerItem[3])) //Don't allow the player to markup goods
 								{
 									itemValue = System.Convert.ToInt32(playerItem[3]);
 								}
 								
-								Debug.Log("Orginal Value: " + System.Convert.ToInt32(playerItem[3]) + " Barter Stat: " + player.barterSkill + " Discount/Markup: " + (System.Convert.ToSingle(player.barterSkill) * 0.05f + 1f) + " Price after Discount/Markup: " + (System.Convert.ToInt32((System.Convert.ToSingle(playerItem[3]) / 2f) * (System.Convert.ToSingle(player.barterSkill) * 0.05f + 1f))));
+								Debug.Log("Orginal Value: " + System.Convert.ToInt32(playerItem[3]) + " Barter Stat: " + player.barterSkill + " Discount/Markup: " + (player.barterSkill * 0.05f + 1f) + " Price after Discount/Markup: " + (System.Convert.ToInt32((System.Convert.ToSingle(playerItem[3]) / 2f) * (player.barterSkill * 0.05f + 1f))));
 								
 								string[] tempStats = playerItem[6].Split(';');
 								foreach(string o in tempStats)

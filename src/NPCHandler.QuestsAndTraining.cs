@@ -518,10 +518,10 @@ public partial class NPCHandler : MonoBehaviour {
 		
 		// Each barter skill point adds 5% to the divisor. With barterSkill 10 the price is 10000 /
 		// 1.5 = 6666.67, which Convert.ToInt32 rounds to 6667.
-		int TrainingPrice = System.Convert.ToInt32(10000 / ( (((System.Convert.ToSingle(player.barterSkill)) *0.05f)+1)));
+		int TrainingPrice = System.Convert.ToInt32(10000 / (player.barterSkill * 0.05f + 1));
 		// Each learning skill point adds 5% to the return. With learningSkill 10 the return is 500
 		// * 1.5 = 750.
-		int TrainingReturn = System.Convert.ToInt32(500 * ( (((System.Convert.ToSingle(player.learningSkill)) *0.05f)+1)) );
+		int TrainingReturn = System.Convert.ToInt32(500 * (player.learningSkill * 0.05f + 1));
 		
 		// The price floor of 500 is reached at barterSkill 380, since 10000 / (380 * 0.05 + 1) =
 		// 500.

@@ -90,7 +90,7 @@ public partial class NPCHandler : MonoBehaviour
 							// The divisor is 1 + 5% per barter point. With a base of 100 and a
 							// skill of 10 that gives 100 / 1.5 = 66.67, which Convert.ToInt32
 							// rounds to 67.
-							BuyitemValue = Convert.ToInt32(Convert.ToSingle(shopItem[3]) / (Convert.ToSingle(player.barterSkill) * 0.05f + 1f));
+							BuyitemValue = Convert.ToInt32(Convert.ToSingle(shopItem[3]) / (player.barterSkill * 0.05f + 1f));
 							if (BuyitemValue > Convert.ToInt32(shopItem[3]))
 							{
 								BuyitemValue = Convert.ToInt32(shopItem[3]);
@@ -400,13 +400,13 @@ public partial class NPCHandler : MonoBehaviour
 							// The sell price is half the base value times (1 + 5% per barter
 							// point). With a base of 100 and a skill of 10 that is 50 × 1.5 = 75.
 							// With a skill of 30 it is 125, which the check below caps at 100.
-							itemValue = Convert.ToInt32(Convert.ToSingle(playerItem[3]) / 2f * (Convert.ToSingle(player.barterSkill) * 0.05f + 1f));
+							itemValue = Convert.ToInt32(Convert.ToSingle(playerItem[3]) / 2f * (player.barterSkill * 0.05f + 1f));
 							// A sale never pays more than the item's base value.
 							if (itemValue > Convert.ToInt32(playerItem[3]))
 							{
 								itemValue = Convert.ToInt32(playerItem[3]);
 							}
-							Debug.Log("Orginal Value: " + Convert.ToInt32(playerItem[3]) + " Barter Stat: " + player.barterSkill + " Discount/Markup: " + (Convert.ToSingle(player.barterSkill) * 0.05f + 1f) + " Price after Discount/Markup: " + Convert.ToInt32(Convert.ToSingle(playerItem[3]) / 2f * (Convert.ToSingle(player.barterSkill) * 0.05f + 1f)));
+							Debug.Log("Orginal Value: " + Convert.ToInt32(playerItem[3]) + " Barter Stat: " + player.barterSkill + " Discount/Markup: " + (player.barterSkill * 0.05f + 1f) + " Price after Discount/Markup: " + Convert.ToInt32(Convert.ToSingle(playerItem[3]) / 2f * (player.barterSkill * 0.05f + 1f)));
 							// Here every stat ends in a newline. Ids 21 to 28 show a fixed Health
 							// or Mana amount and ignore the value after ':'.
 							string[] itemStatList = playerItem[6].Split(';');
